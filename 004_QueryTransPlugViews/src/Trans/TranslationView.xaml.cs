@@ -1,0 +1,214 @@
+using LearnNote.Commom.Controls;
+
+using LearnNote.Commom.Data;
+using LearnNote.Commom.Event;
+using LearnNote.UI.Controls;
+using Newtonsoft.Json.Linq;
+using Nick.WPF.UIControls.Component.State;
+using QueryTransPlug.APIResult;
+using QueryTransPlug.Commom.Cache;
+using QueryTransPlug.Commom.Static;
+using QueryTransPlug.Commom.Word;
+using QueryTransPlug.Controls;
+using QueryTransPlug.Model;
+using QueryTransPlug.Views.Note;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Reflection;
+using EasyHttp.Http;
+using Nick.WPF.UIControls.Component.Controls;
+using Nick.WPF.UIControls.Component.Input;
+using Nick.WPF.UIControls.Component.Helper;
+using Nick.WPF.UIControls.Component.Models;
+
+namespace QueryTransPlug.Views.Trans
+{
+    /// <summary>
+    /// Interaction logic for TranslationView.xaml
+    /// </summary>
+    public partial class TranslationView : UserControl
+    {
+
+
+
+        public TranslationView()
+        {
+            InitializeComponent();
+            SetupInputTextWrap();
+        }
+
+        private void SetupInputTextWrap()
+        {
+
+            // The Input control exposes no wrapping settings, so its private "txtBox" field is
+            // read by reflection; if that field is renamed or removed the lookup yields null and
+            // the input silently stays single-line.
+            var txtBox = inputText.GetType().GetField("txtBox", BindingFlags.NonPublic | BindingFlags.Instance)
+                              ?.GetValue(inputText) as TextBox;
+            if (txtBox != null)
+            {
+                txtBox.TextWrapping = TextWrapping.Wrap;
+                txtBox.AcceptsReturn = true;
+                txtBox.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
+                txtBox.HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled;
+            }
+
+        }
+        private void Input_OnCtrlEnterKey()
+        {
+            StartTranslate();
+        }
+        private async void  StartTranslate()
+        {
+            string word = inputText.Text.Trim();
+            menuTrans.Selected = true;   
+            // The translate menu stays highlighted while the request runs; a null result means the
+            // call failed and shows a retry message instead of clearing the old result.
+            TransResult r = await TranslationHelper.TranslateAsync(word);
+            menuTrans.Selected = false;
+
+            if(r == null)
+            {
+                lbResult.Text = "翻译失败,请稍后重试!";
+                return;
+            }
+            lbResult.Text = r.Target;
+        }
+        
+        private void menuTrans_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            StartTranslate();
+        }
+
+        private void lbResult_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+
+            // A double-click selects a word, and only a non-blank selection is sent to the
+            // dictionary lookup.
+            string word = lbResult.SelectedText.Trim();
+            if (word == "")
+            {
+                return;
+            }
+            //  进入查词界面
+            EventBus.GetInstance().PublishEvent("GotoQueryWord", word);
+        }
+
+        private void menuClear_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            inputText.Text = "";
+            lbResult.Text = "";
+        }
+
+        private void menuCopy_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            System.Windows.Clipboard.SetText(lbResult.Text);
+        }
+
+        private void menuSave_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            List<WordBook> books = DictCache.GetInstance().NoteBooks;
+            if (books == null || books.Count == 0)
+            {
+
+                EventBus.GetInstance().PublishEvent("EventShowToast", "未创建任何笔记库");
+                return;
+            }
+           
+
+            // The label pool is resized to one per book, and only newly created labels get the
+            // style and click handler, which keeps a reused label from firing twice.
+            PanelUtils.SetChildrenElem<Label>(stackListNote, books.Count, (block) =>
+            {
+                block.Style = this.FindResource("label_pop_menu") as Style;
+                block.Height = 30;
+
+                block.VerticalContentAlignment = VerticalAlignment.Center;
+                block.MouseUp += Block_MouseUp;
+
+
+            });
+
+            for (int i = 0; i < books.Count; i++)
+            {
+                var b = books[i];
+                Label l = stackListNote.Children[i] as Label;
+                l.Content = b.BookName;
+                l.Tag = b;
+            }
+            popScript.IsOpen = true;
+            // The popup is filled from the cached book list before it is refreshed, so a newly
+            // created notebook only appears the next time the menu opens.
+            RefreshNoteBooks();
+        }
+
+        private async void Block_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            Label block = sender as Label;
+            WordBook b = block.Tag as WordBook;
+            popScript.IsOpen = false;
+
+            //  保存单词
+            string word = inputText.Text.Trim();
+            string trans = lbResult.Text.Trim();
+            if (String.IsNullOrEmpty(trans))
+            {
+                EventBus.GetInstance().PublishEvent("EventShowToast", "无翻译结果");
+                return;
+            }
+            //  自动识别，如果显示是汉语，则对调
+            if (RegexEx.IsChineseWord(word))
+            {
+                word = lbResult.Text.Trim();
+                trans = inputText.Text.Trim();
+            }
+            ApiResult r = await DictCache.GetInstance().NoteItemAPI.AddWordItem(b.BookId, word, "",trans);
+            // Any unsuccessful add is reported as an existing word, whatever the real cause was.
+            if (r.success)
+            {
+                EventBus.GetInstance().PublishEvent("EventShowToast","已保存");
+                return;
+            }
+            else
+            {
+                EventBus.GetInstance().PublishEvent("EventShowToast", "已存在");
+             
+            }
+            Console.WriteLine("添加结果=" + r.success);
+        }
+
+
+        private async void RefreshNoteBooks()
+        {
+            NoteListResponse r = await DictCache.GetInstance().NoteItemAPI.GetBookList();
+            DictCache.GetInstance().NoteBooks = r.listBook;
+        }
+
+
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // This subscribes on every Loaded event, so the control can register more than once if
+            // it is loaded repeatedly.
+            EventBus.GetInstance().ListenEvent("EntryTrans", EntryTrans);
+        }
+        private void EntryTrans(object obj)
+        {
+            this.inputText.Text = obj.ToString();
+            StartTranslate();
+        }
+    
+       
+
+     
+
+ 
+
+    }
+}
