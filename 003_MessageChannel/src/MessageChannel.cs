@@ -132,6 +132,7 @@ namespace MessageChannel
         {
             Console.WriteLine("连接关闭");
             connected = false;
+            messageEvent.ConnectDiscount();
         }
 
         /// <summary>

@@ -49,4 +49,11 @@ namespace StickyPlug.Model
             return extendAttribute;
         }
     }
+
+    /// <summary>
+    /// Parsed form of StickyItem.Extend; nothing reads a member of it yet, so it holds none.
+    /// </summary>
+    public class StickyExtendAttribute
+    {
+    }
 }

@@ -1,4 +1,3 @@
-using LearnNote.Commom;
 using StickyPlug.Commom.API;
 using StickyPlug.Model;
 
