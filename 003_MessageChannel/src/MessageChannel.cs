@@ -102,8 +102,11 @@ namespace MessageChannel
             messageEvent = _messageEvent;
             appKey = _appkey;
             webSocketClient = new WebSocketClient(this);
-            // The first connection starts inside the constructor. Connection events may arrive on
-            // other threads before the caller has kept a reference.
+            // The watch thread connects again whenever a retry attempt has hung without an event.
+            // It starts before the first connection, so nothing slow stands between that and the
+            // caller keeping its reference.
+            new Thread(WatchThread) { IsBackground = true }.Start();
+            // The first connection starts inside the constructor, as its last step.
             webSocketClient.Connect(appKey);
         }
 
@@ -131,8 +134,14 @@ namespace MessageChannel
         public void OnClosed()
         {
             Console.WriteLine("连接关闭");
+            // Only a connection that was open is reported lost; failed reconnect attempts also
+            // end here and are not.
+            bool wasConnected = connected;
             connected = false;
-            messageEvent.ConnectDiscount();
+            if (wasConnected)
+            {
+                messageEvent.ConnectDiscount();
+            }
         }
 
         /// <summary>
@@ -343,20 +352,23 @@ namespace MessageChannel
 
         private void OpenInternal()
         {
+            // The previous socket is detached first, so an attempt left hanging or finishing late
+            // neither reports nor schedules another retry; one socket at a time drives the events.
+            if (websocket != null)
+            {
+                websocket.Opened -= websocket_Opened;
+                websocket.Error -= websocket_Error;
+                websocket.Closed -= websocket_Closed;
+                websocket.MessageReceived -= Websocket_MessageReceived;
+            }
             // A fresh socket is built on every attempt, and the appkey goes into the query string.
-            // Because the instance is new, the -= before each += removes nothing; together they
-            // leave exactly one handler of each kind attached.
             websocket = new WebSocket("ws://127.0.0.1:27527/?appkey=" + appKey);
             // An interval of 0 turns off automatic pings. Any exception from setting it is ignored
             // so that the connection attempt still goes ahead.
             try { websocket.AutoSendPingInterval = 0; } catch { }
-            websocket.Opened -= websocket_Opened;
             websocket.Opened += websocket_Opened;
-            websocket.Error -= websocket_Error;
             websocket.Error += websocket_Error;
-            websocket.Closed -= websocket_Closed;
             websocket.Closed += websocket_Closed;
-            websocket.MessageReceived -= Websocket_MessageReceived;
             websocket.MessageReceived += Websocket_MessageReceived;
             // A synchronous failure in Open enters the same retry path as a Closed event.
             try { websocket.Open(); } catch { ScheduleReconnect(); }

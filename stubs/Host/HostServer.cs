@@ -70,11 +70,8 @@ namespace Host
         /// </summary>
         public async Task StopAsync()
         {
-            foreach (var connection in connections.Keys)
-            {
-                connection.Socket.Abort();
-            }
-            await app.StopAsync();
+            // A cancelled token makes the server stop listening and abort its connections at once.
+            await app.StopAsync(new CancellationToken(true));
             await app.DisposeAsync();
         }
 
@@ -123,11 +120,9 @@ namespace Host
                     }
                 }
             }
-            catch (WebSocketException)
+            catch (Exception)
             {
-            }
-            catch (OperationCanceledException)
-            {
+                // the connection was dropped
             }
             finally
             {

@@ -91,12 +91,15 @@ namespace Plugs.Tests
             await fixture.Host.StopAsync();
             Assert.True(HostFixture.WaitUntil(() => events.DisconnectCount > 0));
             messager.NotifyFlutter("while.down", "1");
+            System.Threading.Thread.Sleep(1000);
+            Assert.Equal(1, events.DisconnectCount);
 
             await fixture.Host.StartAsync();
-            Assert.True(HostFixture.WaitUntil(() => events.ConnectedCount == 2));
+            Assert.True(HostFixture.WaitUntil(() => events.ConnectedCount == 2, 12000));
             messager.NotifyFlutter("after.up", "1");
             fixture.WaitFrame("ChannelRestart", "after.up");
             Assert.Empty(fixture.Frames("ChannelRestart", "while.down"));
+            Assert.Equal(2, events.ConnectedCount);
         }
     }
 }

@@ -132,6 +132,8 @@ namespace Plugs.Tests
         {
             long Speak()
             {
+                // Notices are handled concurrently, so the rate is given time to land first.
+                Thread.Sleep(300);
                 int before = Count("tts.playText");
                 Play("remarkable conversation", 0);
                 Assert.Equal("1", Answer("tts.playText", before));
