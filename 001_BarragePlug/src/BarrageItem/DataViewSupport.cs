@@ -1,6 +1,5 @@
 using BarragePlug.commom;
 using LearnNote.Commom.Image;
-using LearnNote.Commom.UI;
 using System;
 using System.Windows;
 using System.Windows.Controls;

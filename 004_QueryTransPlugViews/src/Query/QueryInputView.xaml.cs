@@ -1,7 +1,5 @@
 using LearnNote.Commom.Controls;
 using LearnNote.Commom.Event;
-using LearnNote.Commom.OS;
-using Nick.WPF.UIControls.AdonisUI.Utils.JetBrains;
 using QueryTransPlug.Commom.Word;
 using QueryTransPlug.Model;
 using System;

@@ -2,9 +2,7 @@ using LearnNote.Commom.Controls;
 
 using LearnNote.Commom.Data;
 using LearnNote.Commom.Event;
-using LearnNote.UI.Controls;
 using Newtonsoft.Json.Linq;
-using Nick.WPF.UIControls.Component.State;
 using QueryTransPlug.APIResult;
 using QueryTransPlug.Commom.Cache;
 using QueryTransPlug.Commom.Static;
@@ -23,9 +21,6 @@ using System.Windows.Input;
 using System.Reflection;
 using EasyHttp.Http;
 using Nick.WPF.UIControls.Component.Controls;
-using Nick.WPF.UIControls.Component.Input;
-using Nick.WPF.UIControls.Component.Helper;
-using Nick.WPF.UIControls.Component.Models;
 
 namespace QueryTransPlug.Views.Trans
 {

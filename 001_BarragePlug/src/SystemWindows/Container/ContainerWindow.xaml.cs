@@ -1,8 +1,6 @@
 using BarragePlug.SystemWindows.Container.Business;
 using LearnNote.Commom.System;
-using LearnNote.Commom.SystemDialog;
 using LearnNote.Model;
-using Nick.WPF.UIControls.Component.DialogHelper;
 using NoteHelper_Demo.SystemDialog;
 using System.Windows;
 using Screen = System.Windows.Forms.Screen;

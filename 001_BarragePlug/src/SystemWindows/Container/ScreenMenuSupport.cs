@@ -1,4 +1,4 @@
-using BarragePlug.SystemWindows.Container.Views.ScreenMenu;
+using LearnNote.Commom.Controls;
 using LearnNote.Model;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,6 @@
 using LearnNote.Commom.Controls;
 using LearnNote.Commom.Image;
-using LearnNote.Commom.Model.Config;
-using LearnNote.Commom.Model.Plug;
-using LearnNote.Commom.Model.Response;
-using LearnNote.Commom.Network;
 using LearnNote.Commom.System;
-using LearnNote.Commom.Util;
 using LearnNote.Model;
 using Newtonsoft.Json;
 using System.Windows;

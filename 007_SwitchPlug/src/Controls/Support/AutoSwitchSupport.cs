@@ -1,4 +1,3 @@
-using LearnNote.Commom.Model.Config;
 using System;
 using System.Windows;
 using System.Windows.Controls;

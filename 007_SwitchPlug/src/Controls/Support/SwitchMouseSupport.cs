@@ -1,5 +1,3 @@
-using LearnNote.Commom.Model.Config;
-using LearnNote.Commom.Model.Plug;
 using LearnNote.Commom.System;
 using LearnNote.Model;
 using MessageChannel.Message.Plug;

@@ -1,7 +1,7 @@
 using LearnNote.Model;
 using SwitchPlug.Commom.Cache;
 using SwitchPlug.Commom.Command;
-using SwitchPlug.SystemWindows.Container.Views.ScreenMenu;
+using LearnNote.Commom.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,22 +1,23 @@
-using LearnNote.Commom.Controls;
 using LearnNote.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 
-namespace BarragePlug.SystemWindows.Container.Views.ScreenMenu
+namespace LearnNote.Commom.Controls
 {
     /// <summary>
-    /// ScreenMenuView.xaml 的交互逻辑
+    /// The review options in a horizontal strip; built in code, since generated XAML code cannot
+    /// name System inside LearnNote.Commom.
     /// </summary>
-    public partial class ScreenMenuView : UserControl
+    public class ScreenMenuView : UserControl
     {
+        private readonly StackPanel stackPanel = new StackPanel { Orientation = Orientation.Horizontal };
+
         public ScreenMenuView()
         {
-            InitializeComponent();
+            Content = stackPanel;
         }
 
         public void LoadMenu(List<ReviewOption> listMenu)
