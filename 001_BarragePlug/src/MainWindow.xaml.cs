@@ -209,13 +209,13 @@ namespace BarragePlug
             // is stale.
             int version = ++barrageTypeVersion;
             List<NoteItem> listPending = null;
-            if (barrageController != null)
+            if (this.barrageController != null)
             {
                 // Notes still waiting in the old controller are taken out before Destory. They are
                 // re-added to the new one after init.
-                listPending = barrageController.TransferPendingData();
-                barrageController.Destory();
-                barrageController = null;
+                listPending = this.barrageController.TransferPendingData();
+                this.barrageController.Destory();
+                this.barrageController = null;
             }
             // This local shadows the field. The field is assigned only once a controller has been
             // built.

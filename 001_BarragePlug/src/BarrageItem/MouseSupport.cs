@@ -3,7 +3,6 @@ using BarragePlug.commom;
 using BarragePlug.SystemWindows.Container;
 using BarragePlug.SystemWindows.Container.Views.TipView;
 using BarragePlug.SystemWindows.Toast;
-using BarragePlug.SystemWindows.Toast.ToastIcon;
 using LearnNote.Model;
 using System;
 using System.Collections.Generic;

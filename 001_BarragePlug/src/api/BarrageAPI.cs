@@ -34,9 +34,7 @@ namespace BarragePlug.api
 
         public async Task<ApiResult> UpdateControllerPosition(int x, int y)
         {
-            // This uses the name "BarrageAPI.UpdateControllerPosition"; ConfigAPI sends
-            // "barrageConfigAPI.updateControllerPosition".
-            return await InvokeAsync<ApiResult>("BarrageAPI.UpdateControllerPosition", new { x = x, y = y});
+            return await InvokeAsync<ApiResult>("barrageConfigAPI.updateControllerPosition", new { x = x, y = y});
         }
 
         public async Task<ApiResult> UpdateAreaSetting(int x, int y, int width, int height)

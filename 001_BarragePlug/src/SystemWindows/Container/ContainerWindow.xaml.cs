@@ -1,7 +1,5 @@
-using BarragePlug.SystemWindows.Container.Business;
 using LearnNote.Commom.System;
 using LearnNote.Model;
-using NoteHelper_Demo.SystemDialog;
 using System.Windows;
 using Screen = System.Windows.Forms.Screen;
 

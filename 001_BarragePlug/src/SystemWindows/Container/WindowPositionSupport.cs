@@ -1,7 +1,5 @@
 using BarragePlug.Model;
-using BarragePlug.SystemWindows.Construct;
 using BarragePlug.SystemWindows.Container.Views;
-using BarragePlug.SystemWindows.Loading;
 using System.Windows;
 
 namespace BarragePlug.SystemWindows.Container
