@@ -14,31 +14,18 @@ namespace Plugs.Tests
     [Collection("host")]
     public class BarragePlugTests
     {
-        private class Events : IMessageEvent
-        {
-            public bool IsConnected;
-            public void Connected() { IsConnected = true; }
-            public void NotifyMessage(string cmd, string data) { }
-            public void ConnectDiscount() { }
-        }
-
-        private static Messager messager;
         private readonly HostFixture fixture;
+        private readonly Messager messager;
 
         public BarragePlugTests(HostFixture fixture)
         {
             this.fixture = fixture;
-            if (messager == null)
-            {
-                var events = new Events();
-                messager = new Messager(AppInfo.AppKey, events);
-                Assert.True(HostFixture.WaitUntil(() => events.IsConnected));
-            }
+            messager = fixture.Connect(AppInfo.AppKey);
         }
 
         private string Sent(string method)
         {
-            return fixture.Frames(AppInfo.AppKey, method).Last()["data"]["data"].ToString(Newtonsoft.Json.Formatting.None);
+            return fixture.Sent(AppInfo.AppKey, method);
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using Host;
+using MessageChannel;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Xunit;
@@ -14,7 +16,40 @@ namespace Plugs.Tests
     /// </summary>
     public class HostFixture : IDisposable
     {
+        private class ConnectedEvent : IMessageEvent
+        {
+            public bool IsConnected;
+            public void Connected() { IsConnected = true; }
+            public void NotifyMessage(string cmd, string data) { }
+            public void ConnectDiscount() { }
+        }
+
+        private readonly Dictionary<string, Messager> messagers = new Dictionary<string, Messager>();
+
         public HostServer Host { get; } = new HostServer();
+
+        /// <summary>
+        /// One connected channel per app key, as a plug-in holds it.
+        /// </summary>
+        public Messager Connect(string appKey)
+        {
+            if (!messagers.TryGetValue(appKey, out var messager))
+            {
+                var events = new ConnectedEvent();
+                messager = new Messager(appKey, events);
+                Assert.True(WaitUntil(() => events.IsConnected));
+                messagers[appKey] = messager;
+            }
+            return messager;
+        }
+
+        /// <summary>
+        /// The data of the last call of the method from the app key, as compact JSON.
+        /// </summary>
+        public string Sent(string appKey, string method)
+        {
+            return Frames(appKey, method).Last()["data"]["data"].ToString(Newtonsoft.Json.Formatting.None);
+        }
 
         public HostFixture()
         {

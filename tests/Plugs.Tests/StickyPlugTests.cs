@@ -15,26 +15,13 @@ namespace Plugs.Tests
     [Collection("host")]
     public class StickyPlugTests
     {
-        private class Events : IMessageEvent
-        {
-            public bool IsConnected;
-            public void Connected() { IsConnected = true; }
-            public void NotifyMessage(string cmd, string data) { }
-            public void ConnectDiscount() { }
-        }
-
-        private static Messager messager;
         private readonly HostFixture fixture;
+        private readonly Messager messager;
 
         public StickyPlugTests(HostFixture fixture)
         {
             this.fixture = fixture;
-            if (messager == null)
-            {
-                var events = new Events();
-                messager = new Messager(AppInfo.AppKey, events);
-                Assert.True(HostFixture.WaitUntil(() => events.IsConnected));
-            }
+            messager = fixture.Connect(AppInfo.AppKey);
         }
 
         /// <summary>

@@ -57,6 +57,7 @@ namespace SwitchPlug.Controls.Support
                     switchView.border.Padding = new Thickness(config.appearnce.padding.left, config.appearnce.padding.top, config.appearnce.padding.right, config.appearnce.padding.bottom);
                     break;
                 case "appearnce.alignType":
+                    UpdateAlignType();
                     break;
                 case "appearnce.textAlign":
                     switchView.viewMain.TextAlign = config.appearnce.textAlign;

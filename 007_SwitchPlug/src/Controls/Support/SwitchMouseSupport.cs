@@ -1,6 +1,5 @@
 using LearnNote.Commom.System;
 using LearnNote.Model;
-using MessageChannel.Message.Plug;
 using Newtonsoft.Json;
 using SwitchPlug.SystemWindows.Container;
 using System;

@@ -2,8 +2,6 @@ using LearnNote.Commom.Image;
 using LearnNote.Commom.System;
 using Nick.WPF.UIControls.Utils;
 using SwitchPlug.Commom.Cache;
-using SwitchPlug.Commom.Utils;
-using SwitchPlug.Commom.Utils.Log;
 using SwitchPlug.SystemWindows.Controller;
 using System;
 using System.Threading.Tasks;

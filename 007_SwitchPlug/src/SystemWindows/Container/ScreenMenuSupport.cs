@@ -1,6 +1,5 @@
 using LearnNote.Model;
 using SwitchPlug.Commom.Cache;
-using SwitchPlug.Commom.Command;
 using LearnNote.Commom.Controls;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using LearnNote.Commom.System;
 using Nick.WPF.UIControls.Utils;
 using SwitchPlug.Controls;
 using SwitchPlug.Commom.Cache;
-using SwitchPlug.Commom.Utils;
-using SwitchPlug.Commom.Utils.Log;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

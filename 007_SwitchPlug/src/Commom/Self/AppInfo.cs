@@ -1,0 +1,8 @@
+namespace SwitchPlug.Commom.Self
+{
+    //应用程序配置信息
+    public class AppInfo
+    {
+        public static string AppKey = "SwitchPlugForWindows";
+    }
+}
