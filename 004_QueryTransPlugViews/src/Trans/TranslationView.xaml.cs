@@ -5,11 +5,9 @@ using LearnNote.Commom.Event;
 using Newtonsoft.Json.Linq;
 using QueryTransPlug.APIResult;
 using QueryTransPlug.Commom.Cache;
-using QueryTransPlug.Commom.Static;
 using QueryTransPlug.Commom.Word;
 using QueryTransPlug.Controls;
 using QueryTransPlug.Model;
-using QueryTransPlug.Views.Note;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +17,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Reflection;
-using EasyHttp.Http;
 using Nick.WPF.UIControls.Component.Controls;
 
 namespace QueryTransPlug.Views.Trans
