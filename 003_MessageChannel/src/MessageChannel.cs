@@ -91,6 +91,10 @@ namespace MessageChannel
         /// 是否已连接
         /// </summary>
         private bool connected = false;
+        /// <summary>
+        /// Set while an opened connection has not yet been reported closed.
+        /// </summary>
+        private bool opened = false;
         string appKey = "";
         /// <summary>
         /// 构造函数
@@ -134,12 +138,12 @@ namespace MessageChannel
         public void OnClosed()
         {
             Console.WriteLine("连接关闭");
-            // Only a connection that was open is reported lost; failed reconnect attempts also
-            // end here and are not.
-            bool wasConnected = connected;
             connected = false;
-            if (wasConnected)
+            // Only a connection that had opened is reported lost, even when an error came first;
+            // failed reconnect attempts also end here and are not.
+            if (opened)
             {
+                opened = false;
                 messageEvent.ConnectDiscount();
             }
         }
@@ -170,6 +174,7 @@ namespace MessageChannel
             // The flag is set before the Connected callback, so a notification sent from inside
             // that callback passes the check in NotifyFlutter.
             connected = true;
+            opened = true;
             messageEvent.Connected();
         }
         /// <summary>
