@@ -19,7 +19,6 @@ namespace QueryTransExample
     /// </summary>
     class Program : Window, IMessageEvent
     {
-        private readonly TabControl tabs = new TabControl();
         private readonly QueryInputView queryView = new QueryInputView();
         private readonly TranslationView transView = new TranslationView();
         private readonly TextBlock toast = new TextBlock { Foreground = Brushes.White, Background = Brushes.Black, Padding = new Thickness(12, 6, 12, 6), HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Bottom, Margin = new Thickness(0, 0, 0, 20), Visibility = Visibility.Collapsed };
@@ -33,12 +32,16 @@ namespace QueryTransExample
         private Program()
         {
             Title = "QueryTrans";
-            Width = 480;
+            Width = 960;
             Height = 420;
-            tabs.Items.Add(new TabItem { Header = "查词", Content = queryView });
-            tabs.Items.Add(new TabItem { Header = "翻译", Content = transView });
+            // Both views are shown side by side, so each loads once and listens from the start.
             var grid = new Grid();
-            grid.Children.Add(tabs);
+            grid.ColumnDefinitions.Add(new ColumnDefinition());
+            grid.ColumnDefinitions.Add(new ColumnDefinition());
+            Grid.SetColumn(transView, 1);
+            Grid.SetColumnSpan(toast, 2);
+            grid.Children.Add(queryView);
+            grid.Children.Add(transView);
             grid.Children.Add(toast);
             Content = grid;
 
@@ -50,13 +53,11 @@ namespace QueryTransExample
             // A chosen suggestion is translated, as the window opens a word from the list.
             queryView.OnEntryQuery += option =>
             {
-                tabs.SelectedIndex = 1;
                 EventBus.GetInstance().PublishEvent("EntryTrans", option.word);
             };
             EventBus.GetInstance().ListenEvent("GotoQueryWord", word => Dispatcher.BeginInvoke(new Action(() =>
             {
                 // Typing the word into the query view's input fetches its suggestions.
-                tabs.SelectedIndex = 0;
                 ((Input)queryView.FindName("inputName")).Text = word.ToString();
             })));
             EventBus.GetInstance().ListenEvent("HideWindow", _ => Dispatcher.BeginInvoke(new Action(() => WindowState = WindowState.Minimized)));

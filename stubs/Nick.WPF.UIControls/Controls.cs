@@ -1,28 +1,41 @@
 // Small working replacement of the outside WPF toolkit Nick.WPF.UIControls, not the toolkit itself:
-// only the controls and members that the plug-ins call. The icons are blank placeholders.
+// only the controls and members that the plug-ins call. The icons are placeholder shapes with no art.
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Shapes;
 
 namespace Nick.WPF.UIControls.Component.Controls
 {
     /// <summary>
-    /// An icon; its art is a blank placeholder, so Fill is kept but draws nothing.
+    /// An icon; its art is a placeholder circle painted with Fill, grey while no Fill is set.
     /// </summary>
     public class SvgIcon : Border
     {
+        private readonly Ellipse shape = new Ellipse { Fill = Brushes.Gray };
+        private Brush fill;
+
         public SvgIcon()
         {
             Width = 16;
             Height = 16;
-            // Transparent rather than null, so the blank icon still takes the mouse.
+            // Transparent rather than null, so the whole icon square takes the mouse.
             Background = Brushes.Transparent;
+            Child = shape;
         }
 
-        public Brush Fill { get; set; }
+        public Brush Fill
+        {
+            get { return fill; }
+            set
+            {
+                fill = value;
+                shape.Fill = value ?? Brushes.Gray;
+            }
+        }
     }
 
     /// <summary>

@@ -244,9 +244,9 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
 
                 //初始状态是暂停的
                 storyboard.Begin(holeItem, true);//开启动画工作，设置状态为OK
-                // Begin with controllable set to true is required so that Pause, Resume and Stop
-                // on this storyboard work later; pipes stay paused until a word is placed.
-                storyboard.Pause();//先停止
+                // Begun controllable on holeItem, so Pause, Resume and Stop must name holeItem;
+                // pipes stay paused until a word is placed.
+                storyboard.Pause(holeItem);//先停止
             }
 
             isInitOver = true;
@@ -334,7 +334,7 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
             foreach (var v in dictPipe.Keys)
             {
                 var pipe = dictPipe[v];
-                pipe.AnimationController.Stop();
+                pipe.AnimationController.Stop(pipe.PipeView);
                 pipe.AnimationController.Children.Clear();//清空动画
             }
 
@@ -589,7 +589,7 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
 
             if (pipe.RunState == PipeRunState.Invalid)
             {//暂停的继续开工
-                pipe.AnimationController.Resume();
+                pipe.AnimationController.Resume(pipe.PipeView);
                 pipe.RunState = PipeRunState.Running;
             }
             ControllerWindow.GetInstance().UpdateCount();
@@ -635,7 +635,7 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
                     pipe.TransX = 0;
                     pipe.Trans.X = 0;
                     pipe.AnimationController.Begin(pipe.PipeView, true);
-                    pipe.AnimationController.Pause();//立刻停止
+                    pipe.AnimationController.Pause(pipe.PipeView);//立刻停止
                     pipe.RunState = PipeRunState.Invalid;
                 }
             }

@@ -147,10 +147,10 @@ namespace BarragePlug.MainSupport.VerticalBarrage
                     animationController.Stop(container);
                     trans.Y = 0;
                     curTransY = 0;
-                    // Begin is called as controllable so that the later Pause and Resume calls
-                    // affect it.
+                    // Begun controllable on container, so the later Pause and Resume calls must
+                    // name container.
                     animationController.Begin(container, true);
-                    animationController.Pause();
+                    animationController.Pause(container);
                 }
                 runState = 2;           //已空闲状态为准
             }
@@ -279,7 +279,7 @@ namespace BarragePlug.MainSupport.VerticalBarrage
             {
                 if (animationController != null)
                 {
-                    animationController.Resume();
+                    animationController.Resume(container);
                 }
                 runState = 1;
             }
@@ -320,7 +320,7 @@ namespace BarragePlug.MainSupport.VerticalBarrage
             this.animationController.Children.Add(animationY);
             runState = 2;
             this.animationController.Begin(this.container, true);
-            this.animationController.Pause();
+            this.animationController.Pause(this.container);
             /**初始化完成*/
             this.isInitOver = true;
         }
@@ -331,7 +331,7 @@ namespace BarragePlug.MainSupport.VerticalBarrage
         {
             if (this.animationController != null)
             {
-                this.animationController.Stop();
+                this.animationController.Stop(this.container);
                 this.animationController.Children.Clear();
             }
             this.container.Children.Clear();
@@ -563,7 +563,7 @@ namespace BarragePlug.MainSupport.VerticalBarrage
             }
             if (this.animationController != null)
             {
-                this.animationController.Stop();
+                this.animationController.Stop(this.container);
                 this.animationController.Children.Clear();
             }
             this.container.Children.Clear();

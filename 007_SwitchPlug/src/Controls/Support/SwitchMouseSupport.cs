@@ -204,6 +204,7 @@ namespace SwitchPlug.Controls.Support
         /// </summary>
         private void RightClick(MouseButtonEventArgs e)
         {
+            ShowResCard();
         }
 
 
