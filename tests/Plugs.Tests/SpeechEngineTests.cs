@@ -13,7 +13,10 @@ namespace Plugs.Tests
     [Collection("host")]
     public class SpeechEngineTests
     {
-        private const string Key = "WordMomoSpeechEngine";
+        /// <summary>
+        /// The engine's app key, as its first frame gives it.
+        /// </summary>
+        private static string Key;
         private const string Voice = "English_(America)";
         private static readonly string OutputDir = Directory.CreateTempSubdirectory("speech").FullName;
         private static MainServer server;
@@ -27,7 +30,9 @@ namespace Plugs.Tests
                 Environment.SetEnvironmentVariable("SPEECH_OUTPUT_DIR", OutputDir);
                 server = new MainServer();
                 server.Start();
-                fixture.WaitFrame(Key, "tts.initOver");
+                JObject initOver = null;
+                Assert.True(HostFixture.WaitUntil(() => (initOver = fixture.Host.Received.FirstOrDefault(f => (string)f["data"]?["method"] == "tts.initOver")) != null));
+                Key = (string)initOver["appkey"];
             }
         }
 
