@@ -257,9 +257,8 @@ namespace SwitchPlug.Controls
                 return;
             }
             WordResItem res = dataSource.listResItem.FirstOrDefault(p => p.WordId == item.WordId);
-            Window window = Window.GetWindow(this);
-            Point point = TranslatePoint(new Point(0, 0), window);
-            var anchor = new AnchorPosition { X = point.X + window.Left, Y = point.Y + window.Top, Height = ActualHeight };
+            Point point = mouseSupport.GetPointForScreen();
+            var anchor = new AnchorPosition { X = point.X, Y = point.Y, Height = ActualHeight };
             ContainerWindow.GetInstance().InitScreen();
             ContainerWindow.GetInstance().GetResTipView().ShowView(res?.ListExamples ?? new List<ExampleSentence>(), anchor);
         }
