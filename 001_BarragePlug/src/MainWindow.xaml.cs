@@ -125,26 +125,27 @@ namespace BarragePlug
 
         public void PauseBarrage()
         {
-            barrageController.PauseAll();
+            barrageController?.PauseAll();
         }
 
         public void ResumeBarrage()
         {
-            barrageController.ResumeAll();
+            barrageController?.ResumeAll();
         }
 
         /// <summary>
-        /// Used for layout-changing settings, dataSources and disconnects.
+        /// Used for layout-changing settings, dataSources and disconnects. Without a controller
+        /// (config not loaded yet, or display type 2) there is no barrage to restart.
         /// </summary>
         public void RestartBarrage()
         {
             SystemWindows.Controller.ControllerWindow.GetInstance().UpdateSource(null);
-            barrageController.InitBarrage();
+            barrageController?.InitBarrage();
         }
 
         public void UpdateBarrage()
         {
-            barrageController.UpdateBarrage("");
+            barrageController?.UpdateBarrage("");
         }
 
         public void UpdateBarrageAlpha(double alpha)
@@ -231,10 +232,11 @@ namespace BarragePlug
                 case 2:
                     break;
             }
-            // Type 2 or an unknown type leaves the field null, so NotifyMessage ignores every
-            // command afterwards.
+            // Type 2 or an unknown type leaves the field null and the border empty; NotifyMessage
+            // still takes config changes, a switch back included.
             if (barrageController == null)
             {
+                borderBarrage.Child = null;
                 return;
             }
             this.barrageController = barrageController;
@@ -317,9 +319,9 @@ namespace BarragePlug
         /// </summary>
         public void NotifyMessage(string cmd, string data)
         {
-            // Until Init has built a controller, every command is dropped, config changes
-            // included.
-            if (this.barrageController == null)
+            // Until Init has run, every command is dropped, config changes included; afterwards
+            // they are taken even while display type 2 leaves no controller.
+            if (commom.DictCache.GetInstance().BarrageWindow == null)
             {
                 return;
             }
@@ -371,7 +373,7 @@ namespace BarragePlug
                     commom.DictCache.GetInstance().LocalConfig.basic.opacity = int.Parse(data);
                     this.Dispatcher.BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("opacity");
+                        barrageController?.UpdateBarrage("opacity");
                     }));
                     break;
                 case "basic.verticalSpace":
@@ -413,7 +415,7 @@ namespace BarragePlug
                     commom.DictCache.GetInstance().LocalConfig.basic.flowLayout = data;
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("flowLayout");
+                        barrageController?.UpdateBarrage("flowLayout");
                     }));
                     break;
                 case "basic.statusController":
@@ -427,42 +429,42 @@ namespace BarragePlug
                     commom.DictCache.GetInstance().LocalConfig.basic.wordVisible = data;
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("wordVisible");
+                        barrageController?.UpdateBarrage("wordVisible");
                     }));
                     break;
                 case "basic.symbolVisible":
                     commom.DictCache.GetInstance().LocalConfig.basic.symbolVisible = data;
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("symbolVisible");
+                        barrageController?.UpdateBarrage("symbolVisible");
                     }));
                     break;
                 case "basic.translateVisible":
                     commom.DictCache.GetInstance().LocalConfig.basic.translateVisible = data;
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("translateVisible");
+                        barrageController?.UpdateBarrage("translateVisible");
                     }));
                     break;
                 case "style.fontSize":
                     commom.DictCache.GetInstance().LocalConfig.style.fontSize = double.Parse(data);
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("fontSize");
+                        barrageController?.UpdateBarrage("fontSize");
                     }));
                     break;
                 case "style.subFontSize":
                     commom.DictCache.GetInstance().LocalConfig.style.subFontSize = double.Parse(data);
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("subFontSize");
+                        barrageController?.UpdateBarrage("subFontSize");
                     }));
                     break;
                 case "style.fontBold":
                     commom.DictCache.GetInstance().LocalConfig.style.fontBold = bool.Parse(data);
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("fontBold");
+                        barrageController?.UpdateBarrage("fontBold");
                     }));
                     break;
                 case "style.listGroup":
@@ -477,14 +479,14 @@ namespace BarragePlug
                     commom.DictCache.GetInstance().LocalConfig.style.index = int.Parse(data);
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("styleGroup");
+                        barrageController?.UpdateBarrage("styleGroup");
                     }));
                     break;
                 case "style.radius":
                     commom.DictCache.GetInstance().LocalConfig.style.radius = int.Parse(data);
                     BeginInvoke(new Action(() =>
                     {
-                        barrageController.UpdateBarrage("radius");
+                        barrageController?.UpdateBarrage("radius");
                     }));
                     break;
 

@@ -87,6 +87,7 @@ namespace BarragePlug.BarrageItem
             {
                 // 截取事件
                 isLeftDown = false;
+                isRightDown = false;
                 barrage.ReleaseMouseCapture();
                 ContainerWindow.GetInstance().ScreenMenu.HideScreenMenu();
 
@@ -416,6 +417,7 @@ namespace BarragePlug.BarrageItem
             else
             {
                 isLeftDown = false;
+                isRightDown = false;
                 barrage.ReleaseMouseCapture();
                 ContainerWindow.GetInstance().ScreenMenu.HideScreenMenu();
                 // 计算距离 如果距离在4以內 判定为单击

@@ -99,8 +99,9 @@ namespace BarragePlug.MainSupport.BarrageWindowSupport
                         System.Threading.Thread.Sleep(1000);
                     }
                 }
-                catch(Exception)
+                catch(Exception ex)
                 {
+                    LearnNote.Commom.System.LogHelper.WriteLog("加载弹幕数据失败：" + ex.Message);
                 }
                 finally
                 {

@@ -412,7 +412,7 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
                 }
 
                 // Marked loaded before the awaited call so the next tick does not request the same
-                // words again; a failed request leaves them marked and without translations.
+                // words again; a failed request marks them unloaded again below.
                 listTakeItem.ForEach(p => p.isLoadedRes = true);
 
                 tempListSimple = listTakeItem.Select(p => new SimpleNoteItem() { WordId = p.WordId, Word = p.Word }).ToList();
@@ -420,14 +420,18 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
             }
             
             var itemRes = await DictCache.GetInstance().BarrageAPI.GetResItems(bookId, tempListSimple);
+            if (itemRes == null)
+            {
+                listTakeItem.ForEach(p => p.isLoadedRes = false);
+                return;
+            }
 
             //从管理器中找到对应的元素，赋值词语资料
-            var tempDict = listTakeItem.ToDictionary(p => p.WordId);
+            var tempDict = listTakeItem.ToLookup(p => p.WordId);
             foreach (var v in itemRes)
             {
-                if (tempDict.ContainsKey(v.WordId))
+                foreach (var wordItem in tempDict[v.WordId])
                 {
-                    var wordItem = tempDict[v.WordId];
                     wordItem.Translate = v.Translate;
                     wordItem.Symbol = v.Symbol;
                 }

@@ -512,16 +512,20 @@ namespace BarragePlug.MainSupport.VerticalBarrage
             // The lock is not held across the await. Other callers can keep adding to and taking
             // from the queue during the request.
             List<WordResItem> taskResult = await DictCache.GetInstance().BarrageAPI.GetResItems(categoryId, listTakenItems);
+            // A failed request answers null; the words are marked unloaded so a later tick asks again.
+            if (taskResult == null)
+            {
+                listTakeItem.ForEach(p => p.isLoadedRes = false);
+                return;
+            }
 
-            // ToDictionary throws on a duplicate WordId. The exception ends this call and is
-            // swallowed by the tick's catch.
-            Dictionary<string, NoteItem> dictMap = listTakeItem.ToDictionary(p => p.WordId);
+            // A lookup, so words queued twice with the same WordId all get the translation.
+            ILookup<string, NoteItem> dictMap = listTakeItem.ToLookup(p => p.WordId);
             /**更新翻译*/
             foreach(var item in taskResult)
             {
-                if(dictMap.ContainsKey(item.WordId))
+                foreach (NoteItem mapItem in dictMap[item.WordId])
                 {
-                    NoteItem mapItem = dictMap[item.WordId];
                     mapItem.Translate = item.Translate;
                     mapItem.Symbol = item.Symbol;
                 }

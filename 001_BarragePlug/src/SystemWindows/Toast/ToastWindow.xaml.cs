@@ -15,6 +15,10 @@ namespace BarragePlug.SystemWindows.Toast
     {
 
         private static ToastWindow _this;
+        /// <summary>
+        /// Bumped by every toast, so only the newest one fades the window out.
+        /// </summary>
+        private int showVersion;
         private ToastWindow()
         {
             InitializeComponent();
@@ -60,13 +64,15 @@ namespace BarragePlug.SystemWindows.Toast
         }
 
         /// <summary>
-        /// Fades in over 100 ms, holds 1.5 s, then fades out over 300 ms. The delay is not
-        /// cancelled, so a toast shown within 1.5 s of another is faded out by the earlier call.
+        /// Fades in over 100 ms, holds 1.5 s, then fades out over 300 ms; a newer toast during
+        /// the hold takes over the fade-out.
         /// </summary>
         private async void AnimationShow()
         {
+            int version = ++showVersion;
             AnimationUtils.OpacityAnimation(borderBack, 0, 1, TimeSpan.FromMilliseconds(100));
             await Task.Delay(1500);
+            if (version != showVersion) return;
             AnimationUtils.OpacityAnimation(borderBack, 1, 0, TimeSpan.FromMilliseconds(300));
         }
     }

@@ -21,6 +21,10 @@ namespace SwitchPlug.SystemWindows.Container
         /// </summary>
         private static ContainerWindow _this;
         private WindowPositionSupport positionSupport;
+        /// <summary>
+        /// Bumped by every toast, so only the newest one fades the toast out.
+        /// </summary>
+        private int toastVersion;
 
         /// <summary>
         /// 屏幕菜单
@@ -103,13 +107,15 @@ namespace SwitchPlug.SystemWindows.Container
         }
 
         /// <summary>
-        /// Fades in over 100 ms, holds 1.5 s, then fades out over 300 ms; a new toast during that
-        /// time changes the text at once while the earlier fade-out still runs.
+        /// Fades in over 100 ms, holds 1.5 s, then fades out over 300 ms; a newer toast during
+        /// the hold takes over the fade-out.
         /// </summary>
         private async void AnimationShow()
         {
+            int version = ++toastVersion;
             AnimationUtils.OpacityAnimation(toastBorderBack, 0, 1, TimeSpan.FromMilliseconds(100), null);
             await Task.Delay(1500);
+            if (version != toastVersion) return;
             AnimationUtils.OpacityAnimation(toastBorderBack, 1, 0, TimeSpan.FromMilliseconds(300), null);
         }
     }
