@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SuperSocket.ClientEngine;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Security.Authentication;
 using System.Threading;
@@ -79,9 +80,9 @@ namespace MessageChannel
         /// </summary>
         private WebSocketClient webSocketClient;
         /// <summary>
-        /// 回调列表
+        /// 回调列表 (replies are handled on thread-pool tasks while other threads add calls)
         /// </summary>
-        private Dictionary<string, TaskCompletionSource<string>> callBackes = new Dictionary<string, TaskCompletionSource<string>>();
+        private ConcurrentDictionary<string, TaskCompletionSource<string>> callBackes = new ConcurrentDictionary<string, TaskCompletionSource<string>>();
 
         /// <summary>
         /// 重连次数
@@ -215,7 +216,7 @@ namespace MessageChannel
         /// <param name="type"></param>
         /// <param name="data"></param>
         /// <param name="requestId"></param>
-        private void SendMessage(string type, object data, string requestId = "")
+        private bool SendMessage(string type, object data, string requestId = "")
         {
             // Notifications pass no id, so each one gets a new GUID. Invoke passes the id its
             // reply will be matched on.
@@ -229,7 +230,7 @@ namespace MessageChannel
             var paraJson = JsonConvert.SerializeObject(para);
 
             //发送消息
-            webSocketClient.SendMessage(paraJson);
+            return webSocketClient.SendMessage(paraJson);
         }
 
         /// <summary>
@@ -241,10 +242,9 @@ namespace MessageChannel
             // The reply must contain requestId and data. Indexing a missing key gives null, so the
             // following ToString would throw.
             string requestId = json["requestId"].ToString();
-            // A reply whose requestId is not pending is dropped. This covers duplicates and
-            // replies to requests that are already finished.
-            var callback = callBackes.ContainsKey(requestId);
-            if (!callback)
+            // A reply whose requestId is not pending is dropped. The entry is taken out in one
+            // step, so of two replies with the same id, even at once, only the first gets through.
+            if (!callBackes.TryRemove(requestId, out TaskCompletionSource<string> callback))
             {
                 return;
             }
@@ -257,10 +257,7 @@ namespace MessageChannel
             }
 
             // 处理结果
-            callBackes[requestId].SetResult(data);
-            // The entry is removed after the result is set, so a second reply with the same id
-            // stops at the check above.
-            callBackes.Remove(requestId);
+            callback.SetResult(data);
         }
 
         /// <summary>
@@ -275,11 +272,17 @@ namespace MessageChannel
             string reqId = Guid.NewGuid().ToString();
             // The entry is registered before sending so that a reply arriving at once still finds
             // its requestId.
-            callBackes.Add(reqId, tks);
+            callBackes[reqId] = tks;
 
             //发送
             var data1 = new { method = method, data = data };
-            SendMessage("Invoke", data1, reqId);
+            if (!SendMessage("Invoke", data1, reqId))
+            {
+                // Nothing was sent, so no reply will come: the caller gets the empty string of an
+                // error reply.
+                callBackes.TryRemove(reqId, out _);
+                return "";
+            }
 
             //返回结果
             return await tks.Task.ConfigureAwait(false);
@@ -455,19 +458,22 @@ namespace MessageChannel
         /// 发送消息
         /// </summary>
         /// <param name="content"></param>
-        public void SendMessage(string content)
+        /// <returns>false when the message was discarded</returns>
+        public bool SendMessage(string content)
         {
 
             try
             {
                 // A message sent while the socket is not open is discarded. Nothing is queued, and
-                // send exceptions are swallowed.
+                // send exceptions are swallowed; the caller learns of both from the result.
                 if (websocket != null && websocket.State == WebSocketState.Open)
                 {
                     websocket.Send(content);
+                    return true;
                 }
             }
             catch { }
+            return false;
         }
 
     }

@@ -91,6 +91,10 @@ namespace Plugs.Tests
             await fixture.Host.StopAsync();
             Assert.True(HostFixture.WaitUntil(() => events.DisconnectCount > 0));
             messager.NotifyFlutter("while.down", "1");
+            // A call that can't be sent gets the empty answer at once instead of waiting forever.
+            var call = messager.InvokeAsync("probeAPI.get", null);
+            Assert.True(call.Wait(2000));
+            Assert.Equal("", call.Result);
             System.Threading.Thread.Sleep(1000);
             Assert.Equal(1, events.DisconnectCount);
 
