@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using SpeechEngine.Commom;
 using SpeechEngine.Model;
 using System;
+using System.Globalization;
 using System.Threading;
 
 namespace SpeechEngine
@@ -103,6 +104,7 @@ namespace SpeechEngine
             // pause and resume could not be handled while text is being read.
             ThreadPool.QueueUserWorkItem(_ =>
             {
+                Action<int, int> progress = null;
                 try
                 {
                     TTSPlayModel model = JsonConvert.DeserializeObject<TTSPlayModel>(data);
@@ -116,15 +118,17 @@ namespace SpeechEngine
                     }
 
                     // Progress is reported only while this request is playing; it is cleared
-                    // afterwards so a later stop or request never reports for this text.
-                    tts.OnSpeakProgress = (pos, len) =>
+                    // afterwards, unless a newer request has set its own, so a later stop or
+                    // request never reports for this text.
+                    progress = (pos, len) =>
                     {
                         var json = JsonConvert.SerializeObject(new { pos, len });
                         messager.NotifyFlutter("tts.speakProgress", json);
                     };
+                    tts.OnSpeakProgress = progress;
 
                     bool success = tts.Speak(model.text);
-                    tts.OnSpeakProgress = null;
+                    if (tts.OnSpeakProgress == progress) tts.OnSpeakProgress = null;
 
                     Console.WriteLine("播放结束");
                     messager.InvokeAsync("tts.playText", success ? "1" : "0");
@@ -134,7 +138,7 @@ namespace SpeechEngine
                     Console.WriteLine("PlayText 异常: " + ex.Message);
                     // Any failure, including unreadable JSON, still answers the app with "0" so it
                     // does not wait forever.
-                    tts.OnSpeakProgress = null;
+                    if (tts.OnSpeakProgress == progress) tts.OnSpeakProgress = null;
                     messager.InvokeAsync("tts.playText", "0");
                 }
             });
@@ -161,7 +165,8 @@ namespace SpeechEngine
         private void SetSpeakRate(string data)
         {
             double rate;
-            if (!double.TryParse(data, out rate))
+            // The app writes the rate with a dot, whatever this machine's culture.
+            if (!double.TryParse(data, NumberStyles.Float, CultureInfo.InvariantCulture, out rate))
             {
                 // Unparseable input falls back to normal speed (1.0), which maps to a synthesizer
                 // rate of 0.

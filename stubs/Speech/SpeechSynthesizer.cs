@@ -38,13 +38,28 @@ namespace System.Speech.Synthesis
         public VoiceInfo VoiceInfo { get; internal set; }
     }
 
+    /// <summary>
+    /// One utterance: the text, and the object its events name.
+    /// </summary>
+    public class Prompt
+    {
+        internal string Text { get; }
+
+        public Prompt(string textToSpeak)
+        {
+            Text = textToSpeak;
+        }
+    }
+
     public class SpeakProgressEventArgs : EventArgs
     {
+        public Prompt Prompt { get; }
         public int CharacterPosition { get; }
         public int CharacterCount { get; }
 
-        internal SpeakProgressEventArgs(int position, int count)
+        internal SpeakProgressEventArgs(Prompt prompt, int position, int count)
         {
+            Prompt = prompt;
             CharacterPosition = position;
             CharacterCount = count;
         }
@@ -52,8 +67,11 @@ namespace System.Speech.Synthesis
 
     public class SpeakCompletedEventArgs : AsyncCompletedEventArgs
     {
-        internal SpeakCompletedEventArgs(Exception error, bool cancelled) : base(error, cancelled, null)
+        public Prompt Prompt { get; }
+
+        internal SpeakCompletedEventArgs(Prompt prompt, Exception error, bool cancelled) : base(error, cancelled, null)
         {
+            Prompt = prompt;
         }
     }
 
@@ -193,7 +211,7 @@ namespace System.Speech.Synthesis
         /// <summary>
         /// Returns at once; the text is spoken on its own thread, after any text spoken before it.
         /// </summary>
-        public void SpeakAsync(string textToSpeak)
+        public void SpeakAsync(Prompt prompt)
         {
             int mine;
             lock (sync)
@@ -203,10 +221,10 @@ namespace System.Speech.Synthesis
             string voiceFile = voice?.File;
             int speed = (int)Math.Round(175 * Math.Pow(3, Math.Clamp(Rate, -10, 10) / 10.0));
             int amplitude = Math.Clamp(Volume, 0, 100);
-            new Thread(() => Speak(textToSpeak, mine, voiceFile, speed, amplitude)) { IsBackground = true }.Start();
+            new Thread(() => Speak(prompt, mine, voiceFile, speed, amplitude)) { IsBackground = true }.Start();
         }
 
-        private void Speak(string text, int mine, string voiceFile, int speed, int amplitude)
+        private void Speak(Prompt prompt, int mine, string voiceFile, int speed, int amplitude)
         {
             lock (turn)
             {
@@ -220,14 +238,14 @@ namespace System.Speech.Synthesis
                 }
                 try
                 {
-                    foreach (Match word in Regex.Matches(text ?? "", @"\S+"))
+                    foreach (Match word in Regex.Matches(prompt.Text ?? "", @"\S+"))
                     {
                         if (!WaitWhilePaused(mine))
                         {
                             cancelled = true;
                             break;
                         }
-                        SpeakProgress?.Invoke(this, new SpeakProgressEventArgs(word.Index, word.Length));
+                        SpeakProgress?.Invoke(this, new SpeakProgressEventArgs(prompt, word.Index, word.Length));
                         var args = new List<string> { "--stdin", "--stdout", "-s", speed.ToString(), "-a", amplitude.ToString() };
                         if (voiceFile != null)
                         {
@@ -261,7 +279,7 @@ namespace System.Speech.Synthesis
                         speaking--;
                     }
                 }
-                SpeakCompleted?.Invoke(this, new SpeakCompletedEventArgs(error, cancelled && error == null));
+                SpeakCompleted?.Invoke(this, new SpeakCompletedEventArgs(prompt, error, cancelled && error == null));
             }
         }
 

@@ -99,6 +99,16 @@ namespace Plugs.Tests
             Assert.Equal(new[] { "0:5", "6:5", "12:5" }, progress);
             Assert.Equal(files + 1, Directory.GetFiles(OutputDir, "*.wav").Length);
             Assert.True(LatestWavSamples() > 10000);
+
+            // Two texts at once: each answers when its own text ends, so all seven words have
+            // reported progress before the last answer.
+            Play("one two three");
+            Play("four five six seven");
+            Answer("tts.playText", before + 2);
+            var frames = fixture.Host.Received.Where(f => (string)f["appkey"] == Key).ToList();
+            int answered = frames.FindLastIndex(f => (string)f["data"]["method"] == "tts.playText");
+            Assert.Equal(progressBefore + 10, frames.Take(answered).Count(f => (string)f["data"]["cmd"] == "tts.speakProgress"));
+            Assert.Equal(new[] { "1", "1" }, fixture.Frames(Key, "tts.playText").Skip(before + 1).Select(f => (string)f["data"]["data"]));
         }
 
         [Fact]
@@ -152,6 +162,20 @@ namespace Plugs.Tests
             Send("tts.setRate", "1");
             Assert.Equal(normal, Speak());
             Assert.True(fast < normal * 0.8, fast + " vs " + normal);
+
+            // The host writes rates with a dot, whatever the machine's culture.
+            var culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Send("tts.setRate", "0.5");
+                Assert.True(Speak() > normal * 1.2);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
+                Send("tts.setRate", "1");
+            }
         }
 
         [Fact]

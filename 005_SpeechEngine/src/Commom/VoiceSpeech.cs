@@ -17,11 +17,6 @@ namespace SpeechEngine.Commom
         private SpeechSynthesizer _synth;
         public Action<int, int> OnSpeakProgress { get; set; }
         private readonly object _synthLock = new object();
-        /// <summary>
-        /// Volatile because the completion event sets it on a synthesizer thread while Speak reads
-        /// it on the waiting thread.
-        /// </summary>
-        private volatile bool _speakSuccess = true;
 
         /// <summary>
         /// Stores the requested multiplier, not the synthesizer rate, so Speak can reapply it
@@ -181,28 +176,31 @@ namespace SpeechEngine.Commom
             if (_synth == null) return false;
 
             // Signalled by SpeakCompleted; SpeakAsync runs the speech so that pause and cancel can
-            // reach it.
+            // reach it. Utterances can overlap, so each call keeps its own prompt and result, and
+            // its handlers answer only to events of that prompt.
             var completed = new ManualResetEventSlim(false);
-            _speakSuccess = true;
+            var prompt = new Prompt(text);
+            bool speakSuccess = true;
 
             EventHandler<SpeakProgressEventArgs> progressHandler = (s, e) =>
             {
                 // Events with no characters carry no position worth reporting.
-                if (e.CharacterCount <= 0) return;
+                if (e.Prompt != prompt || e.CharacterCount <= 0) return;
                 OnSpeakProgress?.Invoke(e.CharacterPosition, e.CharacterCount);
             };
 
             EventHandler<SpeakCompletedEventArgs> handler = (s, e) =>
             {
+                if (e.Prompt != prompt) return;
                 if (e.Error != null)
                 {
                     Console.WriteLine("朗读异常: " + e.Error.Message);
-                    _speakSuccess = false;
+                    speakSuccess = false;
                 }
                 else if (e.Cancelled)
                 {
                     // A cancellation from Stop counts as a failure, so the caller reports "0".
-                    _speakSuccess = false;
+                    speakSuccess = false;
                 }
                 completed.Set();
             };
@@ -216,7 +214,7 @@ namespace SpeechEngine.Commom
                     _synth.Rate = RateFromMultiplier(_rateMultiplier);
                     _synth.SpeakProgress += progressHandler;
                     _synth.SpeakCompleted += handler;
-                    _synth.SpeakAsync(text);
+                    _synth.SpeakAsync(prompt);
                 }
                 catch (Exception ex)
                 {
@@ -238,7 +236,7 @@ namespace SpeechEngine.Commom
                 _synth.SpeakCompleted -= handler;
             }
 
-            return _speakSuccess;
+            return speakSuccess;
         }
 
         /// <summary>
