@@ -5,7 +5,8 @@ namespace LearnNote.Commom.Event
 {
     /// <summary>
     /// Named events between the views of one program; listeners are called in order on the
-    /// publishing thread.
+    /// publishing thread. A listener already registered for a name is not added again, so a view
+    /// may listen on every Loaded.
     /// </summary>
     public class EventBus
     {
@@ -34,7 +35,10 @@ namespace LearnNote.Commom.Event
                     list = new List<Action<object>>();
                     listeners[name] = list;
                 }
-                list.Add(listener);
+                if (!list.Contains(listener))
+                {
+                    list.Add(listener);
+                }
             }
         }
 

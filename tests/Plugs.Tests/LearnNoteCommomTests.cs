@@ -1,5 +1,6 @@
 using LearnNote.Commom.Data;
 using LearnNote.Commom.Event;
+using System;
 using System.Collections.Generic;
 using Xunit;
 
@@ -19,6 +20,13 @@ namespace Plugs.Tests
             EventBus.GetInstance().PublishEvent("Test_Nobody", "x");
 
             Assert.Equal(new[] { "first curious", "second curious" }, got);
+
+            // A view that listens again on each Loaded or reopen is still called once.
+            Action<object> view = data => got.Add("view " + data);
+            EventBus.GetInstance().ListenEvent("Test_DragMoved", view);
+            EventBus.GetInstance().ListenEvent("Test_DragMoved", view);
+            EventBus.GetInstance().PublishEvent("Test_DragMoved", "moved");
+            Assert.Equal(new[] { "first curious", "second curious", "view moved" }, got);
         }
 
         [Fact]

@@ -29,6 +29,11 @@ namespace QueryTransPlug.Views.Query
 
         private List<SuggestOption> listOption = new List<SuggestOption>();
 
+        /// <summary>
+        /// Bumped by every lookup, so only the newest lookup's result is shown.
+        /// </summary>
+        private int fetchVersion;
+
         private SuggestItem selectItem;
 
         public event Action<SuggestOption> OnEntryQuery;
@@ -60,11 +65,18 @@ namespace QueryTransPlug.Views.Query
         }
 
         /// <summary>
-        /// Async void: an exception from the lookup is not observed by any caller.
+        /// Async void: an exception from the lookup is not observed by any caller. A lookup that
+        /// ends after a newer one has started shows nothing.
         /// </summary>
         private async void FetchSuggestions(string keyword)
         {
-            this.listOption = await WordHelper.GetWordSuggestListAsync(keyword);
+            int version = ++fetchVersion;
+            var result = await WordHelper.GetWordSuggestListAsync(keyword);
+            if (version != fetchVersion)
+            {
+                return;
+            }
+            this.listOption = result;
             if (this.listOption.Count == 0)
             {
                 stackList.Visibility = Visibility.Collapsed;

@@ -186,8 +186,8 @@ namespace QueryTransPlug.Views.Trans
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // This subscribes on every Loaded event, so the control can register more than once if
-            // it is loaded repeatedly.
+            // This subscribes on every Loaded event; the bus keeps one registration of the
+            // control, however often it is loaded.
             EventBus.GetInstance().ListenEvent("EntryTrans", EntryTrans);
         }
         private void EntryTrans(object obj)
