@@ -140,6 +140,14 @@ namespace MessageChannel
         {
             Console.WriteLine("连接关闭");
             connected = false;
+            // Replies to calls still pending can no longer come; each gets the empty answer.
+            foreach (string requestId in callBackes.Keys)
+            {
+                if (callBackes.TryRemove(requestId, out TaskCompletionSource<string> callback))
+                {
+                    callback.SetResult("");
+                }
+            }
             // Only a connection that had opened is reported lost, even when an error came first;
             // failed reconnect attempts also end here and are not.
             if (opened)
