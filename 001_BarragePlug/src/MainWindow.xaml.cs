@@ -60,8 +60,10 @@ namespace BarragePlug
             // Creates and attaches the controller now; its InitBarrage runs about a second later.
             UpdateBarrageType();
 
-            resizeSupport = new MainSupport.BarrageWindowSupport.WindowResizeSupport(this);
-            dataAdapterSupport = new MainSupport.BarrageWindowSupport.DataAdapterSupport(this);
+            // Each reconnect runs Init again; the resize handles and the data thread are set up
+            // once, or every drag would resize twice and two threads would fetch batches.
+            resizeSupport = resizeSupport ?? new MainSupport.BarrageWindowSupport.WindowResizeSupport(this);
+            dataAdapterSupport = dataAdapterSupport ?? new MainSupport.BarrageWindowSupport.DataAdapterSupport(this);
             triggerPreviewSupport = new MainSupport.BarrageWindowSupport.TriggerPreivewSupport(this);
             triggerPreviewSupport.UpdateTriggerPreview();
 
