@@ -101,7 +101,7 @@ namespace BarragePlug.MainSupport.BarrageWindowSupport
                 }
                 catch(Exception ex)
                 {
-                    LearnNote.Commom.System.LogHelper.WriteLog("加载弹幕数据失败：" + ex.Message);
+                    Console.WriteLine("加载弹幕数据失败: " + ex.Message);
                 }
                 finally
                 {
