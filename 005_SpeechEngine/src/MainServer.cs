@@ -18,6 +18,13 @@ namespace SpeechEngine
 
         VoiceSpeech tts;
 
+        /// <summary>
+        /// Texts being played now; the progress callback is cleared only when the last one ends,
+        /// so a text that ends never takes the callback from one that plays on.
+        /// </summary>
+        private int playing;
+        private readonly object playingLock = new object();
+
         public void Start()
         {
             messager = new Messager("WordMomoSpeechEngine", this);
@@ -104,7 +111,10 @@ namespace SpeechEngine
             // pause and resume could not be handled while text is being read.
             ThreadPool.QueueUserWorkItem(_ =>
             {
-                Action<int, int> progress = null;
+                lock (playingLock)
+                {
+                    playing++;
+                }
                 try
                 {
                     TTSPlayModel model = JsonConvert.DeserializeObject<TTSPlayModel>(data);
@@ -117,18 +127,16 @@ namespace SpeechEngine
                         tts.SetSpeechRate(model.speed / 100.0);
                     }
 
-                    // Progress is reported only while this request is playing; it is cleared
-                    // afterwards, unless a newer request has set its own, so a later stop or
-                    // request never reports for this text.
-                    progress = (pos, len) =>
+                    // Progress is reported only while text is playing; it is cleared once the
+                    // last text ends, so a later stop or request never reports for this text.
+                    tts.OnSpeakProgress = (pos, len) =>
                     {
                         var json = JsonConvert.SerializeObject(new { pos, len });
                         messager.NotifyFlutter("tts.speakProgress", json);
                     };
-                    tts.OnSpeakProgress = progress;
 
                     bool success = tts.Speak(model.text);
-                    if (tts.OnSpeakProgress == progress) tts.OnSpeakProgress = null;
+                    EndPlaying();
 
                     Console.WriteLine("播放结束");
                     messager.InvokeAsync("tts.playText", success ? "1" : "0");
@@ -138,10 +146,21 @@ namespace SpeechEngine
                     Console.WriteLine("PlayText 异常: " + ex.Message);
                     // Any failure, including unreadable JSON, still answers the app with "0" so it
                     // does not wait forever.
-                    if (tts.OnSpeakProgress == progress) tts.OnSpeakProgress = null;
+                    EndPlaying();
                     messager.InvokeAsync("tts.playText", "0");
                 }
             });
+        }
+
+        private void EndPlaying()
+        {
+            lock (playingLock)
+            {
+                if (--playing == 0)
+                {
+                    tts.OnSpeakProgress = null;
+                }
+            }
         }
 
         private void StopSpeak()
