@@ -171,16 +171,16 @@ namespace BarragePlug
             // set, mouse input passes through to windows underneath.
             if (commom.DictCache.GetInstance().LocalConfig.mouseInteractive.mouseEvent == "penetration")
             {
-                IntPtr windowPrt = new System.Windows.Interop.WindowInteropHelper(this).Handle;
-                uint exttemp = WindowsAPI.GetWindowLong(windowPrt, WindowsAPI.GWL_EXSTYLE);
-                WindowsAPI.SetWindowLong(windowPrt, WindowsAPI.GWL_EXSTYLE, exttemp | WindowsAPI.WS_EX_TRANSPARENT);
+                IntPtr windowHandle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
+                uint exStyle = WindowsAPI.GetWindowLong(windowHandle, WindowsAPI.GWL_EXSTYLE);
+                WindowsAPI.SetWindowLong(windowHandle, WindowsAPI.GWL_EXSTYLE, exStyle | WindowsAPI.WS_EX_TRANSPARENT);
             }
             else
             {
-                IntPtr windowPrt = new System.Windows.Interop.WindowInteropHelper(this).Handle;
-                uint exttemp = WindowsAPI.GetWindowLong(windowPrt, WindowsAPI.GWL_EXSTYLE);
-                // Clears the transparent bit together with 0x80000u.
-                WindowsAPI.SetWindowLong(windowPrt, WindowsAPI.GWL_EXSTYLE, exttemp & ~(WindowsAPI.WS_EX_TRANSPARENT | 0x80000u));
+                IntPtr windowHandle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
+                uint exStyle = WindowsAPI.GetWindowLong(windowHandle, WindowsAPI.GWL_EXSTYLE);
+                // Clears the transparent bit together with the layered bit.
+                WindowsAPI.SetWindowLong(windowHandle, WindowsAPI.GWL_EXSTYLE, exStyle & ~(WindowsAPI.WS_EX_TRANSPARENT | WindowsAPI.WS_EX_LAYERED));
             }
         }
 
@@ -307,7 +307,7 @@ namespace BarragePlug
         {
             // Not awaited, so the log line below is written while loading is still in progress.
             LoadConfig();
-            LearnNote.Commom.System.LogHelper.WriteLog("服务端连接成功");
+            LogHelper.WriteLog("服务端连接成功");
         }
 
         private void BeginInvoke(Action action)
@@ -331,7 +331,7 @@ namespace BarragePlug
             {
                 case "hideAndPause":
                     // A visible window is paused and hidden; a hidden one is resumed and shown.
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         if (this.Visibility == Visibility.Visible)
                         {
@@ -341,19 +341,19 @@ namespace BarragePlug
                         {
                             ResumeBarrageWindow();
                         }
-                    }));
+                    });
                     break;
                 case "pauseOrResume":
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         SystemWindows.Controller.ControllerWindow.GetInstance().ChangeOnlyPause();
-                    }));
+                    });
                     break;
                 case "switchMousePass":
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         SwitchMousePenetration();
-                    }));
+                    });
                     break;
 
                 case "basic.showNum":
@@ -366,10 +366,10 @@ namespace BarragePlug
                     // Speed, spacing and row count change the layout, so the whole barrage
                     // restarts instead of updating in place.
                     commom.DictCache.GetInstance().LocalConfig.basic.moveSpeed = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         RestartBarrage();
-                    }));
+                    });
                     break;
                 case "basic.opacity":
                     commom.DictCache.GetInstance().LocalConfig.basic.opacity = int.Parse(data);
@@ -380,94 +380,94 @@ namespace BarragePlug
                     break;
                 case "basic.verticalSpace":
                     commom.DictCache.GetInstance().LocalConfig.basic.verticalSpace = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         RestartBarrage();
-                    }));
+                    });
                     break;
                 case "basic.horizontalSpace":
                     commom.DictCache.GetInstance().LocalConfig.basic.horizontalSpace = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         RestartBarrage();
-                    }));
+                    });
                     break;
                 case "basic.barrageRowCount":
                     commom.DictCache.GetInstance().LocalConfig.basic.barrageRowCount = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         RestartBarrage();
-                    }));
+                    });
                     break;
                 case "basic.renderType":
                     commom.DictCache.GetInstance().LocalConfig.basic.renderType = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         UpdateRenderType();
-                    }));
+                    });
                     break;
                 case "basic.barrageType":
                     commom.DictCache.GetInstance().LocalConfig.basic.barrageType = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         UpdateBarrageType();
-                    }));
+                    });
                     break;
                 case "basic.flowLayout":
                     commom.DictCache.GetInstance().LocalConfig.basic.flowLayout = data;
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("flowLayout");
-                    }));
+                    });
                     break;
                 case "basic.statusController":
                     commom.DictCache.GetInstance().LocalConfig.basic.statusController = data;
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         SystemWindows.Controller.ControllerWindow.GetInstance().Opacity = commom.DictCache.GetInstance().LocalConfig.basic.statusController == "show" ? 1 : 0;
-                    }));
+                    });
                     break;
                 case "basic.wordVisible":
                     commom.DictCache.GetInstance().LocalConfig.basic.wordVisible = data;
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("wordVisible");
-                    }));
+                    });
                     break;
                 case "basic.symbolVisible":
                     commom.DictCache.GetInstance().LocalConfig.basic.symbolVisible = data;
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("symbolVisible");
-                    }));
+                    });
                     break;
                 case "basic.translateVisible":
                     commom.DictCache.GetInstance().LocalConfig.basic.translateVisible = data;
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("translateVisible");
-                    }));
+                    });
                     break;
                 case "style.fontSize":
                     commom.DictCache.GetInstance().LocalConfig.style.fontSize = double.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("fontSize");
-                    }));
+                    });
                     break;
                 case "style.subFontSize":
                     commom.DictCache.GetInstance().LocalConfig.style.subFontSize = double.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("subFontSize");
-                    }));
+                    });
                     break;
                 case "style.fontBold":
                     commom.DictCache.GetInstance().LocalConfig.style.fontBold = bool.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("fontBold");
-                    }));
+                    });
                     break;
                 case "style.listGroup":
                     // Stored only; no refresh is queued for this command or for the full style
@@ -479,47 +479,47 @@ namespace BarragePlug
                     break;
                 case "style.index":
                     commom.DictCache.GetInstance().LocalConfig.style.index = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("styleGroup");
-                    }));
+                    });
                     break;
                 case "style.radius":
                     commom.DictCache.GetInstance().LocalConfig.style.radius = int.Parse(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         barrageController?.UpdateBarrage("radius");
-                    }));
+                    });
                     break;
 
                 case "config_open_area_setting":
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         resizeSupport.OpenResize();
-                    }));
+                    });
                     break;
                 case "dataSources":
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         RestartBarrage();
-                    }));
+                    });
                     break;
                 case "sentenceTipView":
                     commom.DictCache.GetInstance().LocalConfig.tipView = JsonConvert.DeserializeObject<Model.TipViewSetting>(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         SystemWindows.Container.ContainerWindow.GetInstance().GetResTipView().UpdateConfig();
-                    }));
+                    });
                     break;
                 case "mouseInteractive.mouseEvent":
                     // Only a real change touches the window style.
                     if (commom.DictCache.GetInstance().LocalConfig.mouseInteractive.mouseEvent != data)
                     {
                         commom.DictCache.GetInstance().LocalConfig.mouseInteractive.mouseEvent = data;
-                        BeginInvoke(new Action(() =>
+                        BeginInvoke(() =>
                         {
                             UpdateMousePenetration();
-                        }));
+                        });
                     }
                     break;
                 case "mouseInteractive.leftClick":
@@ -543,16 +543,16 @@ namespace BarragePlug
                     break;
                 case "barrageTriggle":
                     commom.DictCache.GetInstance().LocalConfig.triggle = JsonConvert.DeserializeObject<Model.BarrageTriggle>(data);
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         triggerPreviewSupport.UpdateTriggerPreview();
-                    }));
+                    });
                     break;
                 case "playCurrentTipSentence":
-                    BeginInvoke(new Action(() =>
+                    BeginInvoke(() =>
                     {
                         SystemWindows.Container.ContainerWindow.GetInstance().GetResTipView().TriggleFocusCommomKey();
-                    }));
+                    });
                     break;
                 default:
                     break;
@@ -565,10 +565,10 @@ namespace BarragePlug
         {
             LogHelper.WriteLog("连接断开");
             // Config is kept; only the barrage is restarted.
-            BeginInvoke(new Action(() =>
+            BeginInvoke(() =>
             {
                 RestartBarrage();
-            }));
+            });
         }
     }
 }

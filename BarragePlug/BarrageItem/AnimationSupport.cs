@@ -42,14 +42,14 @@ namespace BarragePlug.BarrageItem
             barrage.borderAnims.Background = ColorUtils.GetColor("#64FFFFFF");
             // The 10 by 10 circle grows twentyfold to 200 by 200 in 400 ms while fading from 1 to
             // 0, giving a ripple clipped to the item bounds.
-            DoubleAnimation anim = new DoubleAnimation(1, 20,TimeSpan.FromMilliseconds(400));
-            DoubleAnimation anim2 = new DoubleAnimation(1, 0, TimeSpan.FromMilliseconds(400));
+            DoubleAnimation scaleAnim = new DoubleAnimation(1, 20,TimeSpan.FromMilliseconds(400));
+            DoubleAnimation fadeAnim = new DoubleAnimation(1, 0, TimeSpan.FromMilliseconds(400));
             // Only the scale animation resets the ripple; both run for 400 ms, so the fade has
             // finished by then.
-            anim.Completed += Anim_Completed;
-            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleXProperty, anim);
-            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleYProperty, anim);
-            barrage.borderAnims.BeginAnimation(DockPanel.OpacityProperty, anim2);
+            scaleAnim.Completed += Anim_Completed;
+            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleXProperty, scaleAnim);
+            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleYProperty, scaleAnim);
+            barrage.borderAnims.BeginAnimation(DockPanel.OpacityProperty, fadeAnim);
                 
         }
 
@@ -69,12 +69,12 @@ namespace BarragePlug.BarrageItem
             // Same ripple as a single click but tinted red.
             barrage.borderAnimation.Visibility = System.Windows.Visibility.Visible;
             barrage.borderAnims.Background = ColorUtils.GetColor("#64FF0000");
-            DoubleAnimation anim = new DoubleAnimation(1, 20,TimeSpan.FromMilliseconds(400));
-            DoubleAnimation anim2 = new DoubleAnimation(1, 0, TimeSpan.FromMilliseconds(400));
-            anim.Completed += Anim_Completed;
-            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleXProperty, anim);
-            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleYProperty, anim);
-            barrage.borderAnims.BeginAnimation(DockPanel.OpacityProperty, anim2);
+            DoubleAnimation scaleAnim = new DoubleAnimation(1, 20,TimeSpan.FromMilliseconds(400));
+            DoubleAnimation fadeAnim = new DoubleAnimation(1, 0, TimeSpan.FromMilliseconds(400));
+            scaleAnim.Completed += Anim_Completed;
+            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleXProperty, scaleAnim);
+            barrage.scaleTrans.BeginAnimation(ScaleTransform.ScaleYProperty, scaleAnim);
+            barrage.borderAnims.BeginAnimation(DockPanel.OpacityProperty, fadeAnim);
         }
 
     }

@@ -34,7 +34,7 @@ namespace BarragePlug.BarrageItem
             {
                 selected = value;
                 borderSelectedFlag.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
-                if(value == true)
+                if(value)
                 {
                     lbAnswer.Visibility = Visibility.Visible;
                 }else

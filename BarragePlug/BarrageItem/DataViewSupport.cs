@@ -67,14 +67,14 @@ namespace BarragePlug.BarrageItem
         /// </summary>
         public void UpdateStyle()
         {
-            Model.BarrageStyle border_style = DictCache.GetInstance().LocalConfig.style.GetStyleItem();
-            barrage.border.Background = ColorUtils.GetColor(border_style.backColor);
-            barrage.lbText.Foreground = ColorUtils.GetColor(border_style.textColor);
-            barrage.lbText.HiBrush = ColorUtils.GetColor(border_style.textColor);
-            barrage.lbAnswer.Foreground = ColorUtils.GetColor(border_style.subColor);
-            barrage.lbSymbol.Foreground = ColorUtils.GetColor(border_style.subColor);
-            barrage.border.BorderBrush = ColorUtils.GetColor(border_style.borderColor);
-            barrage.border.BorderThickness = new Thickness(border_style.borderWidth);
+            Model.BarrageStyle barrageStyle = DictCache.GetInstance().LocalConfig.style.GetStyleItem();
+            barrage.border.Background = ColorUtils.GetColor(barrageStyle.backColor);
+            barrage.lbText.Foreground = ColorUtils.GetColor(barrageStyle.textColor);
+            barrage.lbText.HiBrush = ColorUtils.GetColor(barrageStyle.textColor);
+            barrage.lbAnswer.Foreground = ColorUtils.GetColor(barrageStyle.subColor);
+            barrage.lbSymbol.Foreground = ColorUtils.GetColor(barrageStyle.subColor);
+            barrage.border.BorderBrush = ColorUtils.GetColor(barrageStyle.borderColor);
+            barrage.border.BorderThickness = new Thickness(barrageStyle.borderWidth);
             barrage.border.CornerRadius =
                     new CornerRadius(DictCache.GetInstance().LocalConfig.style.radius);
             barrage.lbText.FontSize = DictCache.GetInstance().LocalConfig.style.fontSize;

@@ -26,12 +26,12 @@ namespace BarragePlug.BarrageItem
     public class MouseSupport
     {
         private BarrageItemView barrage;
-        private double dwX = 0;
-        private double dwY = 0;
-        private double dwMouseX = 0;  // 初始化窗口坐标的值  
-        private double dwMouseY = 0;  // 初始化窗口坐标的值  
-        private double rolerLeft = 0;
-        private double rollerTop = 0;
+        private double pressX = 0;
+        private double pressY = 0;
+        private double pressMouseX = 0;  // 初始化窗口坐标的值  
+        private double pressMouseY = 0;  // 初始化窗口坐标的值  
+        private double pressLeft = 0;
+        private double pressTop = 0;
         private double lastDiffY = 0;
         private bool isLeftDown = false;
         private bool isRightDown = false;
@@ -65,8 +65,8 @@ namespace BarragePlug.BarrageItem
         private void Barrage_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
             Point p = e.GetPosition(barrage.Parent as Canvas);
-            double moveX = p.X - dwX;
-            double moveY = p.Y - dwY;
+            double moveX = p.X - pressX;
+            double moveY = p.Y - pressY;
             // Right release uses a 5 px Manhattan threshold, half of the left-button one; e.g. a
             // move of (3, 3) counts as a drag here but as a click on the left button.
             if (Math.Abs(moveX) + Math.Abs(moveY) > 5)
@@ -242,12 +242,12 @@ namespace BarragePlug.BarrageItem
             // tree.
             e.Handled = true;
             Point p = e.GetPosition(barrage.Parent as Canvas);
-            dwX = p.X;
-            dwY = p.Y;
+            pressX = p.X;
+            pressY = p.Y;
 
             // 获取当前弹幕所处的canvas 位置
-            rolerLeft = (double)barrage.GetValue(Canvas.LeftProperty);
-            rollerTop = (double)barrage.GetValue(Canvas.TopProperty);
+            pressLeft = (double)barrage.GetValue(Canvas.LeftProperty);
+            pressTop = (double)barrage.GetValue(Canvas.TopProperty);
 
             isLeftDown = true;
             barrage.CaptureMouse();
@@ -256,29 +256,29 @@ namespace BarragePlug.BarrageItem
         private void StartDragReview(MouseButtonEventArgs e)
         {
             Point p = e.GetPosition(barrage.Parent as Canvas);
-            dwX = p.X;
-            dwY = p.Y;
+            pressX = p.X;
+            pressY = p.Y;
 
             // 获取当前弹幕所处的canvas 位置
-            rolerLeft = (double)barrage.GetValue(Canvas.LeftProperty);
-            rollerTop = (double)barrage.GetValue(Canvas.TopProperty);
+            pressLeft = (double)barrage.GetValue(Canvas.LeftProperty);
+            pressTop = (double)barrage.GetValue(Canvas.TopProperty);
 
             // The screen cursor position is scaled by CalcRealSize so it matches the WPF units
             // that ContainerWindow.Left and Top are in.
             POINT mousePoint = WindowsAPI.GetMousePoint();
-            dwMouseX = ScreenHelper.CalcRealSize(mousePoint.X);  // 记录最初的窗口位置  
-            dwMouseY = ScreenHelper.CalcRealSize(mousePoint.Y);  // 记录最初的窗口位置  
+            pressMouseX = ScreenHelper.CalcRealSize(mousePoint.X);  // 记录最初的窗口位置  
+            pressMouseY = ScreenHelper.CalcRealSize(mousePoint.Y);  // 记录最初的窗口位置  
 
             /**
              * 1. 通知ContainerWindow 显示环绕菜单，同时提供数据，
              * 2. ContainerWindow 显示菜单、绘制连线、绘制按钮
              */
-            Point winPostion = GetPointForScreen();
+            Point menuPosition = GetPointForScreen();
             // The review menu opens 50 units below the item so the drag line has room to reach its
             // buttons.
-            winPostion.Y += barrage.ActualHeight + 50;
+            menuPosition.Y += barrage.ActualHeight + 50;
             ContainerWindow.GetInstance().InitScreen();
-            ContainerWindow.GetInstance().ScreenMenu.ShowScreenMenu(winPostion, DictCache.GetInstance().ReviewOptions);
+            ContainerWindow.GetInstance().ScreenMenu.ShowScreenMenu(menuPosition, DictCache.GetInstance().ReviewOptions);
 
             isRightDown = true;
             barrage.CaptureMouse();
@@ -319,10 +319,10 @@ namespace BarragePlug.BarrageItem
             Point p = e.GetPosition(barrage.Parent as Canvas);
 
             // 获取偏移量
-            double lenx = p.X - dwX;
-            double leny = p.Y - dwY;
-            double _left = rolerLeft + lenx;
-            double _top = rollerTop + leny;
+            double moveX = p.X - pressX;
+            double moveY = p.Y - pressY;
+            double left = pressLeft + moveX;
+            double top = pressTop + moveY;
 
             int barrageType = DictCache.GetInstance().LocalConfig.basic.barrageType;
             // For type 1 the canvas may have a TranslateTransform; its Y is added so the item
@@ -330,73 +330,73 @@ namespace BarragePlug.BarrageItem
             if (barrageType == 1)
             {
                 // 假如当前有位移 需要把位移考虑进去 控制在弹幕窗口范围内
-                double ty = 0;
-                FrameworkElement fel = barrage.Parent as FrameworkElement;
-                if (fel != null)
+                double transY = 0;
+                FrameworkElement parent = barrage.Parent as FrameworkElement;
+                if (parent != null)
                 {
-                    TranslateTransform translate = fel.RenderTransform as TranslateTransform;
+                    TranslateTransform translate = parent.RenderTransform as TranslateTransform;
                     if (translate != null)
                     {
-                        ty = translate.Y;
+                        transY = translate.Y;
                     }
                 }
-                if (_top + ty < 0)
+                if (top + transY < 0)
                 {
                     // If the item is taller than the window, the bottom clamp runs second and
                     // wins, so the top edge can go negative.
-                    _top = 0 - ty;
+                    top = -transY;
                 }
-                if (_top + ty + barrage.ActualHeight > DictCache.GetInstance().BarrageWindow.Height)
+                if (top + transY + barrage.ActualHeight > DictCache.GetInstance().BarrageWindow.Height)
                 {
-                    _top = DictCache.GetInstance().BarrageWindow.Height - barrage.ActualHeight - ty;
+                    top = DictCache.GetInstance().BarrageWindow.Height - barrage.ActualHeight - transY;
                 }
-                if (_left < 0)
+                if (left < 0)
                 {
-                    _left = 0;
+                    left = 0;
                 }
-                if (_left + barrage.ActualWidth > DictCache.GetInstance().BarrageWindow.Width)
+                if (left + barrage.ActualWidth > DictCache.GetInstance().BarrageWindow.Width)
                 {
-                    _left = DictCache.GetInstance().BarrageWindow.Width - barrage.ActualWidth;
+                    left = DictCache.GetInstance().BarrageWindow.Width - barrage.ActualWidth;
                 }
             }
             else if (barrageType == 2)
             {
                 // Type 2 clamps only vertically; the left position is free.
-                if (_top < 0)
+                if (top < 0)
                 {
-                    _top = 0;
+                    top = 0;
                 }
-                if (_top + barrage.ActualHeight > DictCache.GetInstance().BarrageWindow.Height)
+                if (top + barrage.ActualHeight > DictCache.GetInstance().BarrageWindow.Height)
                 {
-                    _top = DictCache.GetInstance().BarrageWindow.Height - barrage.ActualHeight;
+                    top = DictCache.GetInstance().BarrageWindow.Height - barrage.ActualHeight;
                 }
             }
 
-            barrage.SetValue(Canvas.LeftProperty, _left);
-            barrage.SetValue(Canvas.TopProperty, _top);
+            barrage.SetValue(Canvas.LeftProperty, left);
+            barrage.SetValue(Canvas.TopProperty, top);
         }
 
         private void BarrageRightDownMove(MouseEventArgs e)
         {
             Point p = e.GetPosition(barrage.Parent as Canvas);
-            double lenx = p.X - dwX;
-            double leny = p.Y - dwY;
+            double moveX = p.X - pressX;
+            double moveY = p.Y - pressY;
 
             ContainerWindow win = ContainerWindow.GetInstance();
             // The line starts at the press point in ContainerWindow coordinates and follows the
             // pointer delta measured on the canvas.
-            double x1 = dwMouseX - win.Left;
-            double y1 = dwMouseY - win.Top;
-            Point pos1 = new Point(x1, y1);
-            Point pos2 = new Point(x1 + lenx, y1 + leny);
-            ContainerWindow.GetInstance().ScreenMenu.UpdatePointLine(pos1, pos2);
+            double lineStartX = pressMouseX - win.Left;
+            double lineStartY = pressMouseY - win.Top;
+            Point lineStart = new Point(lineStartX, lineStartY);
+            Point lineEnd = new Point(lineStartX + moveX, lineStartY + moveY);
+            ContainerWindow.GetInstance().ScreenMenu.UpdatePointLine(lineStart, lineEnd);
         }
 
         private void Barrage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             Point p = e.GetPosition(barrage.Parent as Canvas);
-            double moveX = p.X - dwX;
-            double moveY = p.Y - dwY;
+            double moveX = p.X - pressX;
+            double moveY = p.Y - pressY;
             // A left release over 10 px of Manhattan distance ends a drag. Between 4 and 10 px
             // nothing fires, and below 4 px it counts as a click.
             if (Math.Abs(moveX) + Math.Abs(moveY) > 10)
@@ -421,8 +421,8 @@ namespace BarragePlug.BarrageItem
                 barrage.ReleaseMouseCapture();
                 ContainerWindow.GetInstance().ScreenMenu.HideScreenMenu();
                 // 计算距离 如果距离在4以內 判定为单击
-                int diffX = Math.Abs((int)(p.X - dwX));
-                int diffY = Math.Abs((int)(p.Y - dwY));
+                int diffX = Math.Abs((int)(p.X - pressX));
+                int diffY = Math.Abs((int)(p.Y - pressY));
                 if (diffX + diffY < 4)
                 {
                     // Clicks within 200 ms share one timer; only the first click starts it, and
@@ -443,8 +443,8 @@ namespace BarragePlug.BarrageItem
         /// <param name="key"></param>
         private async void ExcuteMenuKey(string key)
         {
-            NoteDataSource ds = DictCache.GetInstance().DataSource;
-            ApiResult result = await DictCache.GetInstance().InteractiveAPI.ReviewItem(barrage.DataModel.BookId, barrage.DataModel.WordId, ds.source.ReviewAlgorithmName, key);
+            NoteDataSource dataSource = DictCache.GetInstance().DataSource;
+            ApiResult result = await DictCache.GetInstance().InteractiveAPI.ReviewItem(barrage.DataModel.BookId, barrage.DataModel.WordId, dataSource.source.ReviewAlgorithmName, key);
             // The item is removed after the call returns, whether the review succeeded or not.
             barrage.animationSupport.Remove();
             if (result.success && !String.IsNullOrEmpty(result.data))
@@ -461,19 +461,19 @@ namespace BarragePlug.BarrageItem
         /// <returns></returns>
         public async Task PlaySound()
         {
-            ApiResult result = await DictCache.GetInstance().InteractiveAPI.PlayText(barrage.DataModel.BookId, barrage.DataModel.Word);
+            await DictCache.GetInstance().InteractiveAPI.PlayText(barrage.DataModel.BookId, barrage.DataModel.Word);
         }
 
         public async Task PlayWordWithTrans()
         {
-            string tran = barrage.DataModel.Translate;
+            string translate = barrage.DataModel.Translate;
             string playText = barrage.DataModel.Word;
-            if (!String.IsNullOrEmpty(tran)) {
+            if (!String.IsNullOrEmpty(translate)) {
                 // The word and the translation are sent as one string split by "|", e.g.
                 // "apple|苹果".
-                playText = playText + "|" + tran;
+                playText = playText + "|" + translate;
             }
-            ApiResult result = await DictCache.GetInstance().InteractiveAPI.PlayText(barrage.DataModel.BookId, playText);
+            await DictCache.GetInstance().InteractiveAPI.PlayText(barrage.DataModel.BookId, playText);
         }
 
         public async void SetMaster()
@@ -494,8 +494,8 @@ namespace BarragePlug.BarrageItem
             if (options == null || options.Count == 0) return;
             // The first option from the host is used as the default grade.
             ReviewOption option = options[0];
-            NoteDataSource ds = DictCache.GetInstance().DataSource;
-            ApiResult result = await DictCache.GetInstance().InteractiveAPI.ReviewItem(barrage.DataModel.BookId, barrage.DataModel.WordId, ds.source.ReviewAlgorithmName, option.key);
+            NoteDataSource dataSource = DictCache.GetInstance().DataSource;
+            ApiResult result = await DictCache.GetInstance().InteractiveAPI.ReviewItem(barrage.DataModel.BookId, barrage.DataModel.WordId, dataSource.source.ReviewAlgorithmName, option.key);
             barrage.animationSupport.Remove();
             if (result.success && !String.IsNullOrEmpty(result.data))
             {
@@ -571,7 +571,7 @@ namespace BarragePlug.BarrageItem
         {
             // 获取弹幕的屏幕坐标
             Point p = GetPointForScreen();
-            p.Y += barrage.ActualHeight + 0;
+            p.Y += barrage.ActualHeight;
 
             // 保持弹幕显示
             isKeepPause = true;

@@ -14,8 +14,7 @@ namespace BarragePlug.api
         {
             // The list may be null when the host returns nothing; callers check for null and
             // empty.
-            List<ReviewOption> list = await InvokeAsync<List<ReviewOption>>("configAPI.getReviewOption", new { noteId = noteId });
-            return list;
+            return await InvokeAsync<List<ReviewOption>>("configAPI.getReviewOption", new { noteId = noteId });
         }
 
         public async Task<ApiResult> UpdateControllerPosition(double x, double y)

@@ -96,7 +96,7 @@ namespace BarragePlug.MainSupport.BarrageWindowSupport
                     // showing.
                     while (barrageWindow.barrageController.IsFreeStatus() == false)
                     {//弹幕控件还在工作状态
-                        System.Threading.Thread.Sleep(1000);
+                        Thread.Sleep(1000);
                     }
                 }
                 catch(Exception ex)

@@ -203,9 +203,9 @@ namespace BarragePlug.MainSupport.BarrageWindowSupport
             barrageWindow.RestartBarrage();
             int left = (int)barrageWindow.Left;
             int top = (int)barrageWindow.Top;
-            int heigth = (int)barrageWindow.Height;
+            int height = (int)barrageWindow.Height;
             int width = (int)barrageWindow.Width;
-            barrageWindow.barrageAPI.UpdateAreaSetting(left, top,width, heigth);
+            barrageWindow.barrageAPI.UpdateAreaSetting(left, top,width, height);
         }
         #endregion
     }

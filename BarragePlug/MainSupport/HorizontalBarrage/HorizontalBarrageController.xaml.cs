@@ -174,79 +174,79 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
             spaceHorizon = DictCache.GetInstance().LocalConfig.basic.horizontalSpace;//留的间距数量
             moveSpeed = DictCache.GetInstance().LocalConfig.basic.moveSpeed;
 
-            var holeCount = DictCache.GetInstance().LocalConfig.basic.barrageRowCount;
+            var pipeCount = DictCache.GetInstance().LocalConfig.basic.barrageRowCount;
             // A row count of zero means "fit as many pipes as the control height allows", with at
             // least one pipe so a short control still shows words.
-            if (holeCount == 0)
+            if (pipeCount == 0)
             {
-                holeCount = (int)(this.ActualHeight / pipeHeight);
-                if (holeCount == 0)
+                pipeCount = (int)(this.ActualHeight / pipeHeight);
+                if (pipeCount == 0)
                 {
-                    holeCount = 1;
+                    pipeCount = 1;
                 }
             }
             
             // Ratio of pipe width to visible width; with the 50000 pipe on a 1000 px control it is
             // 50, so each repeat of the animation scrolls the whole pipe.
-            var bilWidthValue = pipeWidth / this.ActualWidth;
+            var widthRatio = pipeWidth / this.ActualWidth;
 
             containerWidth = this.ActualWidth;
-            for (int i = 0; i < holeCount; i++)
+            for (int i = 0; i < pipeCount; i++)
             {
-                var holeItem = new Canvas();//一个弹幕管道就是一个Canvas，担负两个任务：存放子弹幕以及移动轨道
-                holeItem.Width = pipeWidth;
-                holeItem.Height = pipeHeight;
+                var pipeCanvas = new Canvas();//一个弹幕管道就是一个Canvas，担负两个任务：存放子弹幕以及移动轨道
+                pipeCanvas.Width = pipeWidth;
+                pipeCanvas.Height = pipeHeight;
 
                 var trans = new TranslateTransform();
-                holeItem.RenderTransform = trans;
+                pipeCanvas.RenderTransform = trans;
 
-                container.Children.Add(holeItem);
+                container.Children.Add(pipeCanvas);
 
                 var storyboard = new Storyboard();
-                var anima = new DoubleAnimation();
-                anima.From = 0;
-                anima.To = -pipeWidth;
+                var animation = new DoubleAnimation();
+                animation.From = 0;
+                animation.To = -pipeWidth;
                 // Even rows run at 0.7 of the odd rows' duration, so alternating lanes scroll at
                 // different speeds.
                 if (i % 2 == 0)
                 {
                     // For example moveSpeed 10 and ratio 50 give 350 seconds for even rows and 500
                     // seconds for odd rows to cross the full pipe.
-                    anima.Duration = TimeSpan.FromSeconds(moveSpeed * 0.7 * bilWidthValue);
+                    animation.Duration = TimeSpan.FromSeconds(moveSpeed * 0.7 * widthRatio);
                 }
                 else
                 {
-                    anima.Duration = TimeSpan.FromSeconds(moveSpeed * bilWidthValue);//以速度值除以宽度作为时长
+                    animation.Duration = TimeSpan.FromSeconds(moveSpeed * widthRatio);//以速度值除以宽度作为时长
                 }
 
                 // Repeats forever; on each restart the pipe jumps back to X = 0, which is why
                 // pipes are emptied and reset in ClearInvoidBarrage long before a full run
                 // completes.
-                anima.RepeatBehavior = RepeatBehavior.Forever;
+                animation.RepeatBehavior = RepeatBehavior.Forever;
                 // Every pipe's animation drives the same clock counter, so trigger checks happen
                 // more often the more pipes are animating.
-                anima.CurrentTimeInvalidated += Animation_CurrentTimeInvalidated;
+                animation.CurrentTimeInvalidated += Animation_CurrentTimeInvalidated;
 
                 var propertyChain = new DependencyProperty[] { Canvas.RenderTransformProperty, TranslateTransform.XProperty };
-                storyboard.Children.Add(anima);
-                Storyboard.SetTarget(anima, holeItem);
-                Storyboard.SetTargetProperty(anima, new PropertyPath("(0).(1)", propertyChain));//0：管道 1：x偏移
+                storyboard.Children.Add(animation);
+                Storyboard.SetTarget(animation, pipeCanvas);
+                Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)", propertyChain));//0：管道 1：x偏移
 
                 var pipe = new BarragePipe();
-                pipe.PipeView = holeItem;
+                pipe.PipeView = pipeCanvas;
                 pipe.TransX = 0;
                 pipe.Trans = trans;
                 pipe.RunState = PipeRunState.Invalid;
                 pipe.AnimationController = storyboard;
 
                 // Keys are only for uniqueness; nothing looks a pipe up by this hash.
-                dictPipe.Add(anima.GetHashCode().ToString(), pipe);
+                dictPipe.Add(animation.GetHashCode().ToString(), pipe);
 
                 //初始状态是暂停的
-                storyboard.Begin(holeItem, true);//开启动画工作，设置状态为OK
-                // Begun controllable on holeItem, so Pause, Resume and Stop must name holeItem;
+                storyboard.Begin(pipeCanvas, true);//开启动画工作，设置状态为OK
+                // Begun controllable on pipeCanvas, so Pause, Resume and Stop must name pipeCanvas;
                 // pipes stay paused until a word is placed.
-                storyboard.Pause(holeItem);//先停止
+                storyboard.Pause(pipeCanvas);//先停止
             }
 
             isInitOver = true;
@@ -387,7 +387,7 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
         /// <returns></returns>
         private async Task PreloadNoteResItem()
         {
-            List<SimpleNoteItem> tempListSimple = null;
+            List<SimpleNoteItem> listSimple = null;
             string bookId = null;
             List<NoteItem> listTakeItem;
             lock (listWaitQueueLock)
@@ -415,11 +415,11 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
                 // words again; a failed request marks them unloaded again below.
                 listTakeItem.ForEach(p => p.isLoadedRes = true);
 
-                tempListSimple = listTakeItem.Select(p => new SimpleNoteItem() { WordId = p.WordId, Word = p.Word }).ToList();
+                listSimple = listTakeItem.Select(p => new SimpleNoteItem() { WordId = p.WordId, Word = p.Word }).ToList();
                 bookId = DictCache.GetInstance().DataSource.source.SourceId;
             }
             
-            var itemRes = await DictCache.GetInstance().BarrageAPI.GetResItems(bookId, tempListSimple);
+            var itemRes = await DictCache.GetInstance().BarrageAPI.GetResItems(bookId, listSimple);
             if (itemRes == null)
             {
                 listTakeItem.ForEach(p => p.isLoadedRes = false);
@@ -427,10 +427,10 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
             }
 
             //从管理器中找到对应的元素，赋值词语资料
-            var tempDict = listTakeItem.ToLookup(p => p.WordId);
+            var wordsById = listTakeItem.ToLookup(p => p.WordId);
             foreach (var v in itemRes)
             {
-                foreach (var wordItem in tempDict[v.WordId])
+                foreach (var wordItem in wordsById[v.WordId])
                 {
                     wordItem.Translate = v.Translate;
                     wordItem.Symbol = v.Symbol;
@@ -568,11 +568,11 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
         /// 放置弹幕到指定的管道上
         /// </summary>
         /// <param name="pipe"></param>
-        /// <param name="NoteItem"></param>
-        private void PutdownBarrageView(BarragePipe pipe, NoteItem NoteItem)
+        /// <param name="noteItem"></param>
+        private void PutdownBarrageView(BarragePipe pipe, NoteItem noteItem)
         {
             var barrageItemView = new BarrageItem.BarrageItemView();
-            barrageItemView.BindModel(NoteItem);
+            barrageItemView.BindModel(noteItem);
 
             // Places the word just off the right edge of the screen in pipe coordinates; TransX is
             // negative while scrolling, so its absolute value is the distance already scrolled.
@@ -614,12 +614,12 @@ namespace BarragePlug.MainSupport.HorizontalBarrage
                 {
                     var x = (double)bt.GetValue(Canvas.LeftProperty);
 
-                    var x3 = pipe.TransX + x;
+                    var screenX = pipe.TransX + x;
                     var width = bt.ActualWidth;
 
                     // Removes words fully past the left edge, and any more than half a screen
                     // beyond the right edge.
-                    if (x3 + width < 0/*移除屏幕上的弹幕*/ || x3 > containerWidth * 1.5/*移除屏幕前方的弹幕*/)
+                    if (screenX + width < 0/*移除屏幕上的弹幕*/ || screenX > containerWidth * 1.5/*移除屏幕前方的弹幕*/)
                     { //这个是移除位置的问题，不会影响位置内容
                         bt.EndedBarrage();
                         listRemove.Add(bt);

@@ -183,14 +183,14 @@ namespace BarragePlug.MainSupport.VerticalBarrage
         private void PutdownBarrage(int maxCount = 1)
         {
             //要处理的列表;
-            NoteItem NoteItem = null;
+            NoteItem noteItem = null;
             lock (listWaitQueueLock)
             {
                 if (listWaitQueue.Count == 0)
                 {
                     return;
                 }
-                NoteItem = listWaitQueue[0];
+                noteItem = listWaitQueue[0];
             }
             // Read the offsets once before placing cards. IsSuitablePutdown compares against these
             // values.
@@ -211,14 +211,14 @@ namespace BarragePlug.MainSupport.VerticalBarrage
                         {
                             break;
                         }
-                        NoteItem = listWaitQueue[0];
+                        noteItem = listWaitQueue[0];
                     }
 
                     // The item is removed only after the space check passes. A rejected item stays
                     // at the head of the queue for the next tick.
                     listWaitQueue.RemoveAt(0);
                 }
-                PutdownBarrageView(NoteItem);
+                PutdownBarrageView(noteItem);
             } 
         }
         /// <summary>
@@ -250,24 +250,24 @@ namespace BarragePlug.MainSupport.VerticalBarrage
         /// <summary>
         /// 上弹
         /// </summary>
-        private void PutdownBarrageView(NoteItem NoteItem)
+        private void PutdownBarrageView(NoteItem noteItem)
         {
             BarrageItemView itemView = new BarrageItemView();
-            itemView.BindModel(NoteItem);
+            itemView.BindModel(noteItem);
             
             // The canvas moves up through a negative trans.Y, so this places the card just below
             // the visible bottom. For example, with height 800 and trans.Y -300, top is 1100,
             // which appears at screen y 800.
-            double ctop = (this.ActualHeight + Math.Abs(trans.Y));
-            double cleft = 10;
+            double cardTop = (this.ActualHeight + Math.Abs(trans.Y));
+            double cardLeft = 10;
             if (localConfig.basic.barrageRowCount != 1 && this.ActualWidth - 350 > 100)
             {
                 // Keep 350 px at the right edge for card width. Random columns are used only when
                 // more than one row is configured and at least 100 px of range remains.
-                cleft = LearnNote.Commom.Data.RandomUtils.RandomInt(0, (int)this.ActualWidth - 350);
+                cardLeft = LearnNote.Commom.Data.RandomUtils.RandomInt(0, (int)this.ActualWidth - 350);
             }
-            itemView.SetValue(Canvas.LeftProperty, cleft);
-            itemView.SetValue(Canvas.TopProperty, ctop);
+            itemView.SetValue(Canvas.LeftProperty, cardLeft);
+            itemView.SetValue(Canvas.TopProperty, cardTop);
 
             this.container.Children.Add(itemView);
             this.barrageCount = this.barrageCount + 1;
@@ -431,9 +431,9 @@ namespace BarragePlug.MainSupport.VerticalBarrage
         /// <param name="type">弹幕组类型</param>
         public void UpdateBarrage(string type = "")
         {
-            foreach (object child in this.container.Children)
+            foreach (BarrageItemView child in this.container.Children)
             {
-                ((BarrageItemView)child).UpdateView(type);
+                child.UpdateView(type);
             }
         }
 
@@ -443,9 +443,9 @@ namespace BarragePlug.MainSupport.VerticalBarrage
         /// <param name="alpha">透明度</param>
         public void UpdateBarrageAlpha(double alpha)
         {
-            foreach (object child in this.container.Children)
+            foreach (BarrageItemView child in this.container.Children)
             {
-                ((BarrageItemView)child).Opacity = alpha;
+                child.Opacity = alpha;
             }
         }
 
@@ -474,8 +474,8 @@ namespace BarragePlug.MainSupport.VerticalBarrage
         /// </summary>
         private async Task PreloadNoteResItem()
         {
-            List<SimpleNoteItem> listTakenItems = null;
-            string categoryId = null;
+            List<SimpleNoteItem> listSimple = null;
+            string bookId = null;
             /**根据数据库服务器返回的单词处理*/
             List<NoteItem> listTakeItem;
             /**1.不要一次加载太多,可能过期了*/
@@ -485,11 +485,11 @@ namespace BarragePlug.MainSupport.VerticalBarrage
                 {
                     return;
                 }
-                // This is the index of the first unloaded word, not a count. If more than 5 loaded
-                // words are already queued ahead of it, skip this tick. Translations are then not
-                // fetched too far ahead and do not go stale.
-                int noloadCount = this.listWaitQueue.FindIndex(p => p.isLoadedRes == false);
-                if (noloadCount > 5)
+                // If more than 5 loaded words are already queued ahead of the first unloaded one,
+                // skip this tick. Translations are then not fetched too far ahead and do not go
+                // stale.
+                int firstUnloadedIndex = this.listWaitQueue.FindIndex(p => p.isLoadedRes == false);
+                if (firstUnloadedIndex > 5)
                 {
                     return;
                 }
@@ -500,38 +500,38 @@ namespace BarragePlug.MainSupport.VerticalBarrage
                 }
                 //准备要读取的单词
                 listTakeItem.ForEach(p => p.isLoadedRes = true);
-                listTakenItems = listTakeItem.Select(p => new SimpleNoteItem()
+                listSimple = listTakeItem.Select(p => new SimpleNoteItem()
                 {
                     WordId = p.WordId,
                     Word = p.Word
                 }).ToList();
 
-                categoryId = DictCache.GetInstance().DataSource.source.SourceId;
+                bookId = DictCache.GetInstance().DataSource.source.SourceId;
             }
 
             // The lock is not held across the await. Other callers can keep adding to and taking
             // from the queue during the request.
-            List<WordResItem> taskResult = await DictCache.GetInstance().BarrageAPI.GetResItems(categoryId, listTakenItems);
+            List<WordResItem> itemRes = await DictCache.GetInstance().BarrageAPI.GetResItems(bookId, listSimple);
             // A failed request answers null; the words are marked unloaded so a later tick asks again.
-            if (taskResult == null)
+            if (itemRes == null)
             {
                 listTakeItem.ForEach(p => p.isLoadedRes = false);
                 return;
             }
 
             // A lookup, so words queued twice with the same WordId all get the translation.
-            ILookup<string, NoteItem> dictMap = listTakeItem.ToLookup(p => p.WordId);
+            ILookup<string, NoteItem> wordsById = listTakeItem.ToLookup(p => p.WordId);
             /**更新翻译*/
-            foreach(var item in taskResult)
+            foreach(var item in itemRes)
             {
-                foreach (NoteItem mapItem in dictMap[item.WordId])
+                foreach (NoteItem mapItem in wordsById[item.WordId])
                 {
                     mapItem.Translate = item.Translate;
                     mapItem.Symbol = item.Symbol;
                 }
             }
             /**更新数据*/
-            DictCache.GetInstance().DataSource.listResItem.AddRange(taskResult);
+            DictCache.GetInstance().DataSource.listResItem.AddRange(itemRes);
 
         }
         /// <summary>

@@ -88,11 +88,10 @@ namespace BarragePlug.SystemWindows.Controller
                 window.DragMove();
 
                 //更新贴附模式并保存位置信息
-                int _x = (int)window.Left;
-                int _y = (int)window.Top;
-                int _attchMode = this.GetAttchDirection();
-                attchMode = _attchMode;
-                switch (_attchMode)
+                int x = (int)window.Left;
+                int y = (int)window.Top;
+                attchMode = GetAttchDirection();
+                switch (attchMode)
                 {
                     case 1: //左
                         window.Left = -window.Width + 10;
@@ -105,9 +104,9 @@ namespace BarragePlug.SystemWindows.Controller
                         break;
                 }
                 BarragePlug.Model.Controller controller = DictCache.GetInstance().LocalConfig.controller;
-                controller.x = _x;
-                controller.y = _y;
-                DictCache.GetInstance().ConfigAPI.UpdateControllerPosition(_x, _y);
+                controller.x = x;
+                controller.y = y;
+                DictCache.GetInstance().ConfigAPI.UpdateControllerPosition(x, y);
             }
         }
 
