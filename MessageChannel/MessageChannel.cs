@@ -234,11 +234,11 @@ namespace MessageChannel
             }
 
             // 消息创建
-            var para = new { requestId = requestId, appkey = appKey, type = type, data = data };
-            var paraJson = JsonConvert.SerializeObject(para);
+            var message = new { requestId = requestId, appkey = appKey, type = type, data = data };
+            var messageJson = JsonConvert.SerializeObject(message);
 
             //发送消息
-            return webSocketClient.SendMessage(paraJson);
+            return webSocketClient.SendMessage(messageJson);
         }
 
         /// <summary>
@@ -276,15 +276,15 @@ namespace MessageChannel
         /// <returns></returns>
         public async Task<string> InvokeAsync(string method, object data)
         {
-            TaskCompletionSource<string> tks = new TaskCompletionSource<string>();
+            TaskCompletionSource<string> completion = new TaskCompletionSource<string>();
             string reqId = Guid.NewGuid().ToString();
             // The entry is registered before sending so that a reply arriving at once still finds
             // its requestId.
-            callBackes[reqId] = tks;
+            callBackes[reqId] = completion;
 
             //发送
-            var data1 = new { method = method, data = data };
-            if (!SendMessage("Invoke", data1, reqId))
+            var invokeData = new { method = method, data = data };
+            if (!SendMessage("Invoke", invokeData, reqId))
             {
                 // Nothing was sent, so no reply will come: the caller gets the empty string of an
                 // error reply.
@@ -293,7 +293,7 @@ namespace MessageChannel
             }
 
             //返回结果
-            return await tks.Task.ConfigureAwait(false);
+            return await completion.Task.ConfigureAwait(false);
         }
 
         /// <summary>
@@ -310,8 +310,8 @@ namespace MessageChannel
                 return;
             }
             // 消息创建
-            var data1 = new { cmd = cmd, data = data };
-            SendMessage("Notify", data1);
+            var notifyData = new { cmd = cmd, data = data };
+            SendMessage("Notify", notifyData);
         }
     }
 
@@ -394,7 +394,7 @@ namespace MessageChannel
         {
             if (!autoReconnect) return;
             // Retries run every 200 ms without limit until Close clears autoReconnect.
-            System.Threading.Tasks.Task.Delay(ReconnectDelayMs)
+            Task.Delay(ReconnectDelayMs)
                 .ContinueWith(t =>
                 {
                     // The flag is checked again because Close may have run during the delay.
@@ -425,10 +425,10 @@ namespace MessageChannel
             // Each message is handed to the thread pool so handlers do not run on the socket's
             // receive thread. Two messages can therefore be handled in either order, and
             // concurrently.
-            Task.Factory.StartNew(new Action(() =>
+            Task.Factory.StartNew(() =>
             {
                 webSocketEvent.OnReceiveMessage(e.Message);
-            }));
+            });
         }
         /// <summary>
         ///  连接开启

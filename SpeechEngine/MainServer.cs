@@ -12,7 +12,7 @@ namespace SpeechEngine
     /// Receives app commands over the message channel and forwards them to one shared VoiceSpeech;
     /// replies go back under the same command name.
     /// </summary>
-    public class MainServer : MessageChannel.IMessageEvent
+    public class MainServer : IMessageEvent
     {
         private Messager messager;
 
@@ -34,7 +34,7 @@ namespace SpeechEngine
             if(tts == null)
             {
                 tts = new VoiceSpeech();
-            };
+            }
         }
         public void ConnectDiscount()
         {

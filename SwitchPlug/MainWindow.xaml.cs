@@ -32,10 +32,10 @@ namespace SwitchPlug
 
         Messager messager;
 
-        AvoidCoverSupport avoidConverSupport; //避让交互窗口
+        AvoidCoverSupport avoidCoverSupport; //避让交互窗口
         WindowPositionSupport positionSupport;
 
-        double dwX, dwY;
+        double pressLeft, pressTop;
 
         public MainWindow()
         {
@@ -59,7 +59,7 @@ namespace SwitchPlug
 
             this.MouseUp += MainWindow_MouseUp;
 
-            avoidConverSupport = new AvoidCoverSupport(this);
+            avoidCoverSupport = new AvoidCoverSupport(this);
             positionSupport = new WindowPositionSupport(this);
 
             // The HWND exists once Loaded fires, so the message hook can be attached here.
@@ -114,8 +114,8 @@ namespace SwitchPlug
             // Only the left button starts a drag move; the window position is recorded first.
             if (e.ChangedButton == MouseButton.Left)
             {
-                dwX = this.Left;
-                dwY = this.Top;
+                pressLeft = this.Left;
+                pressTop = this.Top;
                 positionSupport.StartDragMove();
             }
         }
@@ -170,10 +170,10 @@ namespace SwitchPlug
                 this.Height = DictCache.GetInstance().config.appearnce.boxSize.height;
                 // Only "alwaysTop" makes the window topmost; any other value, including
                 // "alwaysLow", clears it.
-                this.Topmost = DictCache.GetInstance().config.basic.windowLayer == "alwaysTop" ? true : false;
+                this.Topmost = DictCache.GetInstance().config.basic.windowLayer == "alwaysTop";
 
                 switchView.LoadData();
-                avoidConverSupport.UpdateCheck();
+                avoidCoverSupport.UpdateCheck();
                 positionSupport.InitPosition();
                 ControllerWindow.GetInstance(switchView).FirstLoadShow();
                 UpdateMousePenetration();
@@ -237,7 +237,7 @@ namespace SwitchPlug
                     DictCache.GetInstance().config.basic.windowLayer = data;
                     this.BeginInvoke(() =>
                     {
-                        this.Topmost = data == "alwaysTop" ? true : false;
+                        this.Topmost = data == "alwaysTop";
                         UpdateWindowLayer();
                     });
                     break;
@@ -414,7 +414,7 @@ namespace SwitchPlug
                     DictCache.GetInstance().config.basic.avoidCover = bool.Parse(data);
                     this.BeginInvoke(() =>
                     {
-                        avoidConverSupport.UpdateCheck();
+                        avoidCoverSupport.UpdateCheck();
                     });
                     break;
                 case "switchMoveNext":

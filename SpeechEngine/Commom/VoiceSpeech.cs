@@ -55,10 +55,10 @@ namespace SpeechEngine.Commom
                     if (voice.Enabled)
                     {
                         var info = voice.VoiceInfo;
-                        TTSVoice d = new TTSVoice();
-                        d.playerName = info.Name;
-                        d.locale = info.Culture.TwoLetterISOLanguageName;
-                        list.Add(d);
+                        TTSVoice ttsVoice = new TTSVoice();
+                        ttsVoice.playerName = info.Name;
+                        ttsVoice.locale = info.Culture.TwoLetterISOLanguageName;
+                        list.Add(ttsVoice);
                     }
                 }
                 return list;
@@ -289,9 +289,9 @@ namespace SpeechEngine.Commom
         /// </summary>
         /// <param name="libName"></param>
         /// <param name="speed"></param>
-        /// <param name="volumn"></param>
+        /// <param name="volume"></param>
         /// <returns></returns>
-        public bool SetPlayerParam(string libName, double? speed, double? volumn)
+        public bool SetPlayerParam(string libName, double? speed, double? volume)
         {
             if (_synth == null) return false;
             lock (_synthLock)
@@ -311,7 +311,7 @@ namespace SpeechEngine.Commom
                     _rateMultiplier = speed.Value;
                     _synth.Rate = RateFromMultiplier(speed.Value);
                 }
-                if (volumn.HasValue) _synth.Volume = (int)volumn.Value;
+                if (volume.HasValue) _synth.Volume = (int)volume.Value;
                 return true;
             }
         }

@@ -117,10 +117,10 @@ namespace QueryTransPlug.Views.Query
         }
 
         /// <summary>
-        /// num is the step: -1 moves up, 1 moves down. A move past either end is ignored, so the
+        /// The step is -1 to move up and 1 to move down. A move past either end is ignored, so the
         /// highlight never wraps.
         /// </summary>
-        private void MoveCurrentSelection(int num)
+        private void MoveCurrentSelection(int step)
         {
             if (stackList.Visibility != Visibility.Visible)
             {
@@ -128,7 +128,7 @@ namespace QueryTransPlug.Views.Query
             }
             // IndexOf returns -1 for an item no longer in the panel; with -1 the move is then
             // ignored, and with +1 it lands on the first item.
-            var index = stackList.Children.IndexOf(this.selectItem) + num;
+            var index = stackList.Children.IndexOf(this.selectItem) + step;
             if (index < 0 || index > this.listOption.Count - 1)
             {
                 return;
@@ -185,9 +185,9 @@ namespace QueryTransPlug.Views.Query
 
         private void inputName_OnKeyDown(object sender, EventArgs e)
         {
-            if (e is KeyEventArgs)
+            if (e is KeyEventArgs keyArgs)
             {
-                switch ((e as KeyEventArgs).Key)
+                switch (keyArgs.Key)
                 {
                     // Enter is not handled here; the input's OnEnterKey calls EntryOption.
                     case Key.Return:

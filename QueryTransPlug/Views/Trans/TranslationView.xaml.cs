@@ -62,15 +62,15 @@ namespace QueryTransPlug.Views.Trans
             menuTrans.Selected = true;   
             // The translate menu stays highlighted while the request runs; a null result means the
             // call failed and shows a retry message instead of clearing the old result.
-            TransResult r = await TranslationHelper.TranslateAsync(word);
+            TransResult result = await TranslationHelper.TranslateAsync(word);
             menuTrans.Selected = false;
 
-            if(r == null)
+            if(result == null)
             {
                 lbResult.Text = "翻译失败,请稍后重试!";
                 return;
             }
-            lbResult.Text = r.Target;
+            lbResult.Text = result.Target;
         }
         
         private void menuTrans_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -100,7 +100,7 @@ namespace QueryTransPlug.Views.Trans
 
         private void menuCopy_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            System.Windows.Clipboard.SetText(lbResult.Text);
+            Clipboard.SetText(lbResult.Text);
         }
 
         private void menuSave_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -116,23 +116,23 @@ namespace QueryTransPlug.Views.Trans
 
             // The label pool is resized to one per book, and only newly created labels get the
             // style and click handler, which keeps a reused label from firing twice.
-            PanelUtils.SetChildrenElem<Label>(stackListNote, books.Count, (block) =>
+            PanelUtils.SetChildrenElem<Label>(stackListNote, books.Count, (label) =>
             {
-                block.Style = this.FindResource("label_pop_menu") as Style;
-                block.Height = 30;
+                label.Style = this.FindResource("label_pop_menu") as Style;
+                label.Height = 30;
 
-                block.VerticalContentAlignment = VerticalAlignment.Center;
-                block.MouseUp += Block_MouseUp;
+                label.VerticalContentAlignment = VerticalAlignment.Center;
+                label.MouseUp += BookLabel_MouseUp;
 
 
             });
 
             for (int i = 0; i < books.Count; i++)
             {
-                var b = books[i];
-                Label l = stackListNote.Children[i] as Label;
-                l.Content = b.BookName;
-                l.Tag = b;
+                var book = books[i];
+                Label label = stackListNote.Children[i] as Label;
+                label.Content = book.BookName;
+                label.Tag = book;
             }
             popScript.IsOpen = true;
             // The popup is filled from the cached book list before it is refreshed, so a newly
@@ -140,10 +140,10 @@ namespace QueryTransPlug.Views.Trans
             RefreshNoteBooks();
         }
 
-        private async void Block_MouseUp(object sender, MouseButtonEventArgs e)
+        private async void BookLabel_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            Label block = sender as Label;
-            WordBook b = block.Tag as WordBook;
+            Label label = sender as Label;
+            WordBook book = label.Tag as WordBook;
             popScript.IsOpen = false;
 
             //  保存单词
@@ -160,9 +160,9 @@ namespace QueryTransPlug.Views.Trans
                 word = lbResult.Text.Trim();
                 trans = inputText.Text.Trim();
             }
-            ApiResult r = await DictCache.GetInstance().NoteItemAPI.AddWordItem(b.BookId, word, "",trans);
+            ApiResult result = await DictCache.GetInstance().NoteItemAPI.AddWordItem(book.BookId, word, "",trans);
             // Any unsuccessful add is reported as an existing word, whatever the real cause was.
-            if (r.success)
+            if (result.success)
             {
                 EventBus.GetInstance().PublishEvent("EventShowToast","已保存");
                 return;
@@ -172,14 +172,14 @@ namespace QueryTransPlug.Views.Trans
                 EventBus.GetInstance().PublishEvent("EventShowToast", "已存在");
              
             }
-            Console.WriteLine("添加结果=" + r.success);
+            Console.WriteLine("添加结果=" + result.success);
         }
 
 
         private async void RefreshNoteBooks()
         {
-            NoteListResponse r = await DictCache.GetInstance().NoteItemAPI.GetBookList();
-            DictCache.GetInstance().NoteBooks = r.listBook;
+            NoteListResponse result = await DictCache.GetInstance().NoteItemAPI.GetBookList();
+            DictCache.GetInstance().NoteBooks = result.listBook;
         }
 
 

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace StickyPlug.Commom.API
 {
-    public class InteractiveAPI : MessageChannel.BaseAPI
+    public class InteractiveAPI : BaseAPI
     {
         public InteractiveAPI(Messager _messager) : base(_messager)
         {

@@ -182,9 +182,9 @@ namespace SwitchPlug.Controls.Support
             // empty is the colour used.
             if (!string.IsNullOrEmpty(config.appearnce.backgroundImage))
             {
-                ImageBrush ib = new ImageBrush();
-                ib.ImageSource = ImageUtils.LoadImageFromBase64(config.appearnce.backgroundImage);
-                switchView.border.Background = ib;
+                ImageBrush imageBrush = new ImageBrush();
+                imageBrush.ImageSource = ImageUtils.LoadImageFromBase64(config.appearnce.backgroundImage);
+                switchView.border.Background = imageBrush;
             }
             else
             {

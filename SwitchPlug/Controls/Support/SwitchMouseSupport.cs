@@ -18,18 +18,18 @@ namespace SwitchPlug.Controls.Support
         /// <summary>
         /// Right-button press position, relative to the view, used to measure the drag.
         /// </summary>
-        double dwX; //按下时的坐标
-        double dwY;
+        double pressX; //按下时的坐标
+        double pressY;
         /// <summary>
         /// Pointer screen position at the press, converted by ScreenHelper.CalcRealSize, used as
         /// the start of the menu line.
         /// </summary>
-        double dwMouseX; // 按下时的鼠标坐标
-        double dwMouseY ;
+        double pressMouseX; // 按下时的鼠标坐标
+        double pressMouseY ;
 
         //左键
-        double dwLeftX { get; set; } = 0;
-        double dwLeftY { get; set; } = 0;
+        double pressLeftX { get; set; } = 0;
+        double pressLeftY { get; set; } = 0;
         int clickCount { get; set; } = 0;
         /// <summary>
         /// A non-null timer means a click window is open. Clicks are counted until it fires.
@@ -62,8 +62,8 @@ namespace SwitchPlug.Controls.Support
         private void SwitchView_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             var point = e.GetPosition(switchView);
-            dwLeftX = point.X;
-            dwLeftY = point.Y;
+            pressLeftX = point.X;
+            pressLeftY = point.Y;
 
         }
 
@@ -73,11 +73,11 @@ namespace SwitchPlug.Controls.Support
         private void SwitchView_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             var point = e.GetPosition(switchView);
-            var y= point.X - dwLeftX;
-            var x = point.Y - dwLeftY;
+            var dx = point.X - pressLeftX;
+            var dy = point.Y - pressLeftY;
             // If the press and release are more than 10 units apart, measured as dx plus dy, it is
             // a drag and not a click, so the count is reset.
-            if (Math.Abs(y) + Math.Abs(x) > 10)
+            if (Math.Abs(dx) + Math.Abs(dy) > 10)
             {
                 clickCount = 0;
                 return;
@@ -91,7 +91,7 @@ namespace SwitchPlug.Controls.Support
             }
             timer = new System.Windows.Threading.DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(200);
-            timer.Tick += Timer_Click_Tick; ;
+            timer.Tick += Timer_Click_Tick;
             timer.Start();
         }
 
@@ -131,14 +131,14 @@ namespace SwitchPlug.Controls.Support
             var point = e.GetPosition(switchView);
             // The drag offset from the press point is added to the pointer's start, taken relative
             // to the container window, to draw the line.
-            var dx = point.X - dwX;
-            var dy = point.Y - dwY;
+            var dx = point.X - pressX;
+            var dy = point.Y - pressY;
             //相对于开始的点的相对位置
             ContainerWindow window = ContainerWindow.GetInstance();
-            var dl = dwMouseX - window.Left;
-            var dt = dwMouseY - window.Top;
-            var pStart = new Point(dl, dt);
-            var pEnd = new Point(dl + dx, dt + dy);
+            var lineStartX = pressMouseX - window.Left;
+            var lineStartY = pressMouseY - window.Top;
+            var pStart = new Point(lineStartX, lineStartY);
+            var pEnd = new Point(lineStartX + dx, lineStartY + dy);
             window.ScreenMenu.UpdatePointLine(pStart, pEnd);
         }
 
@@ -146,11 +146,11 @@ namespace SwitchPlug.Controls.Support
         {
             // The menu must be queried before it is hidden. An empty key means the drag ended on
             // no option.
-            var hentMenuKey = ContainerWindow.GetInstance().ScreenMenu.GetHitMenuKey();
+            var hitMenuKey = ContainerWindow.GetInstance().ScreenMenu.GetHitMenuKey();
             ContainerWindow.GetInstance().ScreenMenu.HideScreenMenu();
-            if (!string.IsNullOrEmpty(hentMenuKey))
+            if (!string.IsNullOrEmpty(hitMenuKey))
             {
-                ExcuteMenuKey(hentMenuKey);
+                ExcuteMenuKey(hitMenuKey);
             }
         }
 
@@ -159,17 +159,17 @@ namespace SwitchPlug.Controls.Support
             //缓存按下时的位置<坐标>
             var point = e.GetPosition(switchView);
 
-            var point2 = WindowsAPI.GetMousePoint();
-            dwMouseX = ScreenHelper.CalcRealSize(point2.X);
-            dwMouseY = ScreenHelper.CalcRealSize(point2.Y);
+            var mousePoint = WindowsAPI.GetMousePoint();
+            pressMouseX = ScreenHelper.CalcRealSize(mousePoint.X);
+            pressMouseY = ScreenHelper.CalcRealSize(mousePoint.Y);
             var basePoint = GetPointForScreen();
             // The menu is anchored 50 units below the bottom of the view.
             basePoint.Y += switchView.ActualHeight + 50;
             //显示菜单
            ContainerWindow.GetInstance().InitScreen();
             ContainerWindow.GetInstance().ScreenMenu.ShowScreenMenu(basePoint, Commom.Cache.DictCache.GetInstance().ReviewOptions);
-            dwX = point.X;
-            dwY = point.Y;
+            pressX = point.X;
+            pressY = point.Y;
             Console.WriteLine("按下位置x=" + point.X.ToString()+ "--按下位置=" + point.Y.ToString());
             mouseRightDown = true;
             // The capture keeps move and release events coming here while the pointer is over the
@@ -180,15 +180,15 @@ namespace SwitchPlug.Controls.Support
         private void SwitchView_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
             var point = e.GetPosition(switchView);
-            var dx = point.X - dwX;
-            var dy = point.Y - dwY;
-            Console.WriteLine("鼠标放开x=" + point.X.ToString() + "--y=" + point.Y.ToString() + "---dw=" + dwX.ToString() + "---dy=" + dwY.ToString());
+            var dx = point.X - pressX;
+            var dy = point.Y - pressY;
+            Console.WriteLine("鼠标放开x=" + point.X.ToString() + "--y=" + point.Y.ToString() + "---dw=" + pressX.ToString() + "---dy=" + pressY.ToString());
             mouseRightDown = false;
             // A move of 5 units or less, measured as dx plus dy, is a plain right click, and the
             // menu is dismissed. Anything larger rates the item the drag ends on.
-            var isCapture = (Math.Abs(dx) + Math.Abs(dy)) > 5;
+            var isDrag = (Math.Abs(dx) + Math.Abs(dy)) > 5;
             switchView.ReleaseMouseCapture();
-            if (!isCapture)
+            if (!isDrag)
             {
                 ContainerWindow.GetInstance().ScreenMenu.HideScreenMenu();
                 RightClick(e);
@@ -213,7 +213,7 @@ namespace SwitchPlug.Controls.Support
         {
             var point = GetPointForScreen();
             var baseHeight = point.Y;
-            point.Y += switchView.ActualHeight+0;
+            point.Y += switchView.ActualHeight;
             // Automatic switching is paused while the card panel is open and resumed after it
             // closes.
             switchView.keepPause = true;

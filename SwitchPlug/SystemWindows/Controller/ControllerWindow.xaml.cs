@@ -45,7 +45,7 @@ namespace SwitchPlug.SystemWindows.Controller
         {
             // Only the config flag decides the initial visibility; ShowView itself ignores
             // configuration.
-            if (DictCache.GetInstance().config.basic.showController == true)
+            if (DictCache.GetInstance().config.basic.showController)
             {
                 ShowView();
             }
@@ -55,7 +55,7 @@ namespace SwitchPlug.SystemWindows.Controller
         /// </summary>
         public void ChangeVisible()
         {
-            if (DictCache.GetInstance().config.basic.showController == true)
+            if (DictCache.GetInstance().config.basic.showController)
             {
                 //显示控制窗口
                 ShowView();

@@ -89,10 +89,10 @@ namespace SwitchPlug.SystemWindows.Controller
 
 		private void BorderBack_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
-			FrameworkElement ele = e.OriginalSource as FrameworkElement;
+			FrameworkElement element = e.OriginalSource as FrameworkElement;
 			// Only elements tagged "Move" start a drag; clicks on other children fall through to
 			// their own handlers.
-			if (ele != null&&ele.Tag!=null&&ele.Tag.ToString() == "Move")
+			if (element != null&&element.Tag!=null&&element.Tag.ToString() == "Move")
 			{
 				e.Handled = true;
 				//获取到layout前的窗口位置
@@ -103,9 +103,8 @@ namespace SwitchPlug.SystemWindows.Controller
 				int x = (int)window.Left;
 				int y = (int)window.Top;
 
-				int direc = GetAttchDirection();//0不吸附 1吸左 2吸上 3吸右
-				attchMode = direc;
-				switch (direc)
+				attchMode = GetAttchDirection();//0不吸附 1吸左 2吸上 3吸右
+				switch (attchMode)
 				{
 					case 1:
 						window.Left = -window.Width + 10;

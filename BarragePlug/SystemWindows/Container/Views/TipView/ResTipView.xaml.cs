@@ -176,10 +176,10 @@ namespace BarragePlug.SystemWindows.Container.Views.TipView
 			this.UpdateLayout();
 
 			//控制器设置
-			string showPostion = DictCache.GetInstance().LocalConfig.tipView.showPosition;
+			string showPosition = DictCache.GetInstance().LocalConfig.tipView.showPosition;
 			//组件消息区域
 			double x = 0, y = 0;
-			switch (showPostion)
+			switch (showPosition)
 			{
 				case "top":
 					// Centres horizontally on the hosting window; it must already be inside a
@@ -221,7 +221,7 @@ namespace BarragePlug.SystemWindows.Container.Views.TipView
 
 		public void TriggleFocusCommomKey()
 		{
-			System.Console.WriteLine("触发公共快捷键");
+			Console.WriteLine("触发公共快捷键");
 
 			//提示没有显示
 			if (Visibility != Visibility.Visible)

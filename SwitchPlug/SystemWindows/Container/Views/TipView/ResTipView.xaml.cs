@@ -176,10 +176,10 @@ namespace SwitchPlug.SystemWindows.Container.Views.TipView
 			this.UpdateLayout();
 
 			//控制器设置
-			string showPostion = DictCache.GetInstance().config.tipView.showPosition;
+			string showPosition = DictCache.GetInstance().config.tipView.showPosition;
 			//组件消息区域
 			double x = 0, y = 0;
-			switch (showPostion)
+			switch (showPosition)
 			{
 				case "top":
 					// Centres horizontally on the hosting window; it must already be inside a
@@ -264,12 +264,12 @@ namespace SwitchPlug.SystemWindows.Container.Views.TipView
 				string matchText = text.Substring(nextIndex + 2, lastEndIndex - nextIndex - 2);
 
 				//添加匹配文本（划了重点）
-				var run3 = new Run(matchText)
+				var runMatch = new Run(matchText)
 				{
 					Foreground = highColor,
 					FontWeight = FontWeights.Bold
 				};
-				textBlock.Inlines.Add(run3);
+				textBlock.Inlines.Add(runMatch);
 
 				// Skips past the closing marker before searching again.
 				lastIndex = lastEndIndex + 2;
@@ -278,7 +278,7 @@ namespace SwitchPlug.SystemWindows.Container.Views.TipView
 
 		public void TriggleFocusCommomKey()
 		{
-			System.Console.WriteLine("触发公共快捷键");
+			Console.WriteLine("触发公共快捷键");
 
 			//提示没有显示
 			if (Visibility != Visibility.Visible)
